@@ -19,6 +19,17 @@ public class Host
 {
     public const string Help = "commands: click NAME | type TEXT | key NAME | hold NAME | release NAME | choose NAME INDEX | wait SECONDS | resize W H | show | quit";
 
+    /// <summary>Objects drawn under a screen: each is seen only while its screen is up.</summary>
+    public static readonly Dictionary<GameObject, GameObject> covered = new();
+
+    public static bool Visible(GameObject go)
+    {
+        if (!go.activeInHierarchy) return false;
+        for (var t = go.transform; t != null; t = t.parent)
+            if (covered.TryGetValue(t.gameObject, out var screen) && !screen.activeInHierarchy) return false;
+        return true;
+    }
+
     /// <summary>One frame; a web request in flight is waited for first, so its answer lands in a frame.</summary>
     public void Frame()
     {
@@ -40,7 +51,7 @@ public class Host
         var parts = name.Split('/');
         foreach (var go in Everything())
         {
-            if (!go.activeInHierarchy) continue;
+            if (!Visible(go)) continue;
             var t = go.transform;
             int i = parts.Length - 1;
             while (i >= 0 && t != null && t.gameObject.name == parts[i])
@@ -173,7 +184,7 @@ public class Host
             output.AppendLine($"top bar: [{logo?.name}] {Plain(Find("TopBarTitle")?.GetComponent<TMP_Text>()?.text)} | {Plain(Find("TopBarSubtitle")?.GetComponent<TMP_Text>()?.text)}");
         }
         var buttons = new List<string>();
-        foreach (var go in Everything().Where(g => g.activeInHierarchy))
+        foreach (var go in Everything().Where(Visible))
         {
             if (go.name.StartsWith("TopBar")) continue;
             foreach (var c in go.GetComponentsInChildren<Component>().Where(c => c.gameObject == go))

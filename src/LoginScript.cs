@@ -38,7 +38,8 @@ public class LoginScript : MonoBehaviour
     private TMP_InputField password;
     public string ipAddress = "203.0.113.4";
     public string appName = "Beltetra";
-    private const string loginUrl = "https://api.beltetra.example/login";
+    [SerializeField]
+    private string loginUrl = "https://api.beltetra.example/login";
     private string authToken = "";
 
     [SerializeField]
@@ -50,7 +51,8 @@ public class LoginScript : MonoBehaviour
     private GameObject LoginSuccessPanel;
     [SerializeField]
     private GameObject LoginFailedPanel;
-    private const string logoutUrl = "https://api.beltetra.example/logout";
+    [SerializeField]
+    private string logoutUrl = "https://api.beltetra.example/logout";
     IEnumerator Login()
     {
         string jsonData = "{\n" +

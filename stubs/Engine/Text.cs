@@ -72,15 +72,31 @@ namespace TMPro
 
         public void ActivateInputField() => Select();
 
-        internal override void OnSelect() => onSelect.Invoke(value);
+        bool allSelected;
 
-        /// <summary>Keys typed while focused: a full field is replaced, as focus selects all.</summary>
+        internal override void OnSelect()
+        {
+            allSelected = true;
+            onSelect.Invoke(value);
+        }
+
+        /// <summary>Keys typed while focused: focus selects all, so the first key replaces the text,
+        /// and so does a key typed into a full field.</summary>
         internal void Type(string chars, bool backspace)
         {
             if (!interactable) return;
-            if (backspace && value.Length > 0) text = value.Substring(0, value.Length - 1);
+            if (backspace)
+            {
+                text = allSelected || value.Length == 0 ? "" : value.Substring(0, value.Length - 1);
+                allSelected = false;
+            }
             foreach (char c in chars)
             {
+                if (allSelected)
+                {
+                    allSelected = false;
+                    value = "";
+                }
                 if (contentType == ContentType.IntegerNumber && !char.IsDigit(c) && !(c == '-' && value.Length == 0)) continue;
                 if (contentType == ContentType.DecimalNumber && !char.IsDigit(c) && !(c == '.' && !value.Contains('.')) && !(c == '-' && value.Length == 0)) continue;
                 text = characterLimit > 0 && value.Length >= characterLimit ? c.ToString() : value + c;
