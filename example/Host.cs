@@ -191,7 +191,7 @@ public class Host
             {
                 switch (c)
                 {
-                    case TMP_Text t when Plain(t.text).Trim().Length > 0:
+                    case TMP_Text t when Plain(t.text).Trim().Length > 0 && go.transform.parent?.GetComponent<Button>() == null:
                         output.AppendLine($"{go.name}: {Plain(t.text)}");
                         break;
                     case TMP_InputField f:
@@ -204,7 +204,8 @@ public class Host
                         output.AppendLine($"{go.name}: [{(t.isOn ? "x" : " ")}]");
                         break;
                     case Button b:
-                        buttons.Add(b.interactable ? go.name : go.name + " (locked)");
+                        string label = go.GetComponentInChildren<TMP_Text>()?.text;
+                        buttons.Add(go.name + (label != null && label != go.name ? $" ({Plain(label)})" : "") + (b.interactable ? "" : " (locked)"));
                         break;
                 }
             }

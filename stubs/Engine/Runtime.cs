@@ -144,11 +144,14 @@ namespace UnityEngine
 
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
 
+        /// <summary>Sets only the fields that the text names, as Unity does.</summary>
         public static void FromJsonOverwrite(string json, object target)
         {
-            var read = JsonSerializer.Deserialize(json, target.GetType(), options);
-            foreach (var f in target.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-                f.SetValue(target, f.GetValue(read));
+            foreach (var property in JsonDocument.Parse(json).RootElement.EnumerateObject())
+            {
+                var field = target.GetType().GetField(property.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (field != null) field.SetValue(target, property.Value.Deserialize(field.FieldType, options));
+            }
         }
     }
 
