@@ -101,9 +101,12 @@ public class Host
         var selectable = go.GetComponent<Selectable>();
         if (selectable == null) return $"{name} cannot be clicked";
         if (!selectable.interactable) return $"{name} is not interactable";
-        EventSystem.current?.SetSelectedGameObject(go);
-        if (selectable is Button button) button.onClick.Invoke();
-        if (selectable is Toggle toggle) toggle.isOn = !toggle.isOn;
+        Safely(() =>
+        {
+            EventSystem.current?.SetSelectedGameObject(go);
+            if (selectable is Button button) button.onClick.Invoke();
+            if (selectable is Toggle toggle) toggle.isOn = !toggle.isOn;
+        });
         Frame();
         return "clicked " + name;
     }
@@ -117,10 +120,26 @@ public class Host
         var dropdown = go?.GetComponentInChildren<TMP_Dropdown>();
         if (dropdown == null) return $"no dropdown {name} on screen";
         if (index < 0 || index >= dropdown.options.Count) return $"{name} has options 0 to {dropdown.options.Count - 1}";
-        EventSystem.current?.SetSelectedGameObject(dropdown.gameObject);
-        dropdown.value = index;
+        Safely(() =>
+        {
+            EventSystem.current?.SetSelectedGameObject(dropdown.gameObject);
+            dropdown.value = index;
+        });
         Frame();
         return $"chose {dropdown.shownText}";
+    }
+
+    /// <summary>A pointer event: a script's exception is logged, as the event system does.</summary>
+    static void Safely(Action action)
+    {
+        try
+        {
+            action();
+        }
+        catch (Exception e)
+        {
+            UnityEngine.Debug.LogException(e);
+        }
     }
 
     static KeyCode KeyFor(char c)
@@ -145,7 +164,10 @@ public class Host
         if (!TryKey(name, out var key)) return $"unknown key {name}";
         if (press)
         {
-            Input.Press(key, name.Length == 1 ? name : key == KeyCode.Space ? " " : "");
+            bool shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
+            int shifted = "1234567890-=".IndexOf(name);
+            string typed = name.Length != 1 ? (key == KeyCode.Space ? " " : "") : !shift ? name : shifted >= 0 ? "!@#$%^&*()_+"[shifted].ToString() : name.ToUpperInvariant();
+            Input.Press(key, typed);
             Frame();
         }
         if (release)

@@ -60,4 +60,58 @@ public class AppTests : GameTest
         Assert.True(Get<Button>("BigCalendar").interactable);
         NoErrors();
     }
+
+    [Fact]
+    public void ModeButtonOpensItsSettingsAndAChangeIsKeptAfterARestart()
+    {
+        OpenApp();
+        Run("click Multiplication");
+        var buttons = Object.FindObjectOfType<ButtonManager>();
+        Assert.Equal((1, false), (buttons.SelectedGameMode, buttons.isBigCalendarMode));
+        Assert.StartsWith("top bar: [WhiteLogo] Mental Multiplication | Settings", host.Show());
+        Assert.Equal("AnswerTypeDropdown", buttons.eventSystem.currentSelectedGameObject.name);
+        Assert.Equal("chose 5 digits", Run("choose QuestionType 3"));
+        OpenApp();
+        Run("click Multiplication");
+        Assert.Equal(3, Get<TMP_Dropdown>("QuestionTypeDropdown").value);
+        NoErrors();
+    }
+
+    [Fact]
+    public void InstructionsShowTheModesPageAndGoBackToItsSettings()
+    {
+        OpenApp();
+        Run("click Multiplication", "click Instructions");
+        Assert.Contains("InstructionText: Multiply", host.Show());
+        Run("click InstructionBack");
+        Assert.Null(host.Find("InstructionGroup"));
+        Assert.NotNull(host.Find("Settings1"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void CountdownGameConfirmationResultsAchievementAndHome()
+    {
+        OpenApp();
+        Run("click Multiplication", "click Start", "wait 0.5");
+        Assert.StartsWith("top bar: [BlueLogo] Mental Multiplication | Concentration", host.Show());
+        Assert.Equal("3", Get<TMP_Text>("ConcentrationTimer").text);
+        Run("wait 3.7");
+        Assert.StartsWith("top bar: [BlueLogo] Mental Multiplication | Competition", host.Show());
+        Run("click Finish");
+        Assert.Null(host.Find("Confirmation"));
+        Run("wait 2.2", "click Finish", "click No");
+        Assert.Null(host.Find("Confirmation"));
+        Run("wait 2.2", "click Finish");
+        Assert.Contains("ConfirmationText: Submit your answers?", host.Show());
+        Run("click Yes");
+        Assert.StartsWith("top bar: [BlueLogo] Mental Multiplication | Scoreboard", host.Show());
+        Assert.Contains("Score: Total score: 0", host.Show());
+        Run("click Achievements");
+        Assert.Equal(("0", "0"), (Get<TMP_Text>("RightAnswers").text, Get<TMP_Text>("WrongAnswers").text));
+        Run("click Home");
+        Assert.StartsWith("top bar: [BlueLogo]  | ", host.Show());
+        Assert.NotNull(host.Find("Multiplication"));
+        NoErrors();
+    }
 }

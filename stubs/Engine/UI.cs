@@ -170,14 +170,17 @@ namespace UnityEngine.EventSystems
         internal void Process()
         {
             if (selected == null || !isActiveAndEnabled) return;
-            var field = selected.GetComponent<TMPro.TMP_InputField>();
-            if (field != null)
+            try
             {
-                field.Type(Input.inputString, Input.GetKeyDown(KeyCode.Backspace));
-                return;
+                var field = selected.GetComponent<TMPro.TMP_InputField>();
+                if (field != null) field.Type(Input.inputString, Input.GetKeyDown(KeyCode.Backspace));
+                else if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Space))
+                    selected.GetComponent<Selectable>()?.OnSubmit();
             }
-            if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Space))
-                selected.GetComponent<Selectable>()?.OnSubmit();
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
     }
 }
