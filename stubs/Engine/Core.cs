@@ -66,6 +66,7 @@ namespace UnityEngine
             c.name = name;
             c.go = this;
             components.Add(c);
+            if (c is MonoBehaviour mb) Lifecycle.behaviours.Add(mb);
             if (activeInHierarchy && !SceneManagement.SceneManager.building && c is Behaviour b) Lifecycle.Activate(b);
             return c;
         }
@@ -280,6 +281,7 @@ namespace UnityEngine
     public static class Lifecycle
     {
         internal static readonly List<Coroutine> coroutines = new();
+        internal static readonly List<MonoBehaviour> behaviours = new();
         internal static readonly List<(float at, MonoBehaviour target, MethodInfo method)> invokes = new();
 
         internal static MethodInfo FindMethod(Type type, string name)
@@ -358,8 +360,7 @@ namespace UnityEngine
         {
             Time.Advance();
             EventSystems.EventSystem.current?.Process();
-            var behaviours = SceneManagement.SceneManager.AllObjects().Where(g => g.activeInHierarchy)
-                .SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+            var behaviours = Lifecycle.behaviours.Where(b => b.isActiveAndEnabled).ToList();
             foreach (var b in behaviours)
             {
                 if (b.isActiveAndEnabled && !b.started)
@@ -408,6 +409,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            behaviours.Clear();
             coroutines.Clear();
             invokes.Clear();
         }
