@@ -70,7 +70,11 @@ namespace TMPro
             if (notify) onValueChanged.Invoke(value);
         }
 
-        public void ActivateInputField() => Select();
+        /// <summary>Focuses the field; an inactive or non-interactable one is left alone, as in Unity.</summary>
+        public void ActivateInputField()
+        {
+            if (isActiveAndEnabled && interactable) Select();
+        }
 
         bool allSelected;
 
