@@ -166,7 +166,7 @@ public class Host
         {
             bool shift = Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift);
             int shifted = "1234567890-=".IndexOf(name);
-            string typed = name.Length != 1 ? (key == KeyCode.Space ? " " : "") : !shift ? name : shifted >= 0 ? "!@#$%^&*()_+"[shifted].ToString() : name.ToUpperInvariant();
+            string typed = key >= KeyCode.Keypad0 && key <= KeyCode.Keypad9 ? ((int)(key - KeyCode.Keypad0)).ToString() : name.Length != 1 ? (key == KeyCode.Space ? " " : "") : !shift ? name : shifted >= 0 ? "!@#$%^&*()_+"[shifted].ToString() : name.ToUpperInvariant();
             Input.Press(key, typed);
             Frame();
         }
