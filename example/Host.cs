@@ -34,7 +34,7 @@ public class Host
     public void Frame()
     {
         var clock = Stopwatch.StartNew();
-        while (UnityWebRequest.inFlight > 0 && clock.Elapsed.TotalSeconds < 15) Thread.Sleep(2);
+        while (UnityWebRequest.busy && clock.Elapsed.TotalSeconds < 15) Thread.Sleep(2);
         Lifecycle.Frame();
     }
 

@@ -91,7 +91,20 @@ namespace UnityEngine.Networking
         }
 
         static readonly HttpClient client = new() { Timeout = TimeSpan.FromSeconds(10) };
-        public static int inFlight;
+        static readonly List<Task> sent = new();
+
+        /// <summary>Whether a request is still on its way, for a host that waits for answers.</summary>
+        public static bool busy
+        {
+            get
+            {
+                lock (sent)
+                {
+                    sent.RemoveAll(t => t.IsCompleted);
+                    return sent.Count > 0;
+                }
+            }
+        }
         readonly Dictionary<string, string> headers = new();
         public string url, method;
         public UploadHandlerRaw uploadHandler;
@@ -110,8 +123,9 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            System.Threading.Interlocked.Increment(ref inFlight);
-            return new UnityWebRequestAsyncOperation { task = Task.Run(Send) };
+            var task = Task.Run(Send);
+            lock (sent) sent.Add(task);
+            return new UnityWebRequestAsyncOperation { task = task };
         }
 
         async Task Send()
@@ -135,10 +149,6 @@ namespace UnityEngine.Networking
             {
                 result = Result.ConnectionError;
                 error = "Cannot connect to destination host";
-            }
-            finally
-            {
-                System.Threading.Interlocked.Decrement(ref inFlight);
             }
         }
 
