@@ -13,7 +13,6 @@ public class AdditionTests : GameTest
 {
     MentalAdditionLogic Logic => Get<MentalAdditionLogic>("MentalAddition");
 
-    string Shown(string name) => Host.Plain(Get<TMP_Text>(name)?.text);
 
     string Boxes() => string.Concat(Logic.answerTextField.Select(f => f.text));
 

@@ -19,7 +19,6 @@ public class CalendarTests : GameTest
     string[] Dates => Field<string[]>(Logic, "storedDate");
     string[] Expected => Field<string[]>(Logic, "storedDatesDays");
     string[] Given => Field<string[]>(Logic, "userGivenAnswers");
-    string Text(string name) => Get<TMP_Text>(name).text;
     string Sprite(string name) => Get<Image>(name).sprite.name;
 
     void Play(string mode, params string[] settings)
@@ -54,21 +53,21 @@ public class CalendarTests : GameTest
                 Assert.InRange(date, new DateTime(1600, 1, 1), new DateTime(2100, 12, 30));
                 Assert.Equal(Week[(int)date.DayOfWeek], Expected[i]);
             }
-            Assert.Equal(Dates[0], Text("Question"));
-            Assert.Equal("<mspace=0.1em>" + Dates[129], Text("Date130/DateBox/Date"));
+            Assert.Equal(Dates[0], Shown("Question"));
+            Assert.Equal(Dates[129], Shown("Date130/DateBox/Date"));
             Assert.Equal("CalendarHighlightedOrange", Get<Button>("Date1").spriteState.selectedSprite.name);
 
             Run("click Day1", "key 2", "click Skip");
             Assert.Equal(new[] { "SUN", "TUE", "" }, Given.Take(3));
-            Assert.Equal("TUE", Text("Date2/AnswerBox/Answer"));
+            Assert.Equal("TUE", Shown("Date2/AnswerBox/Answer"));
             Assert.Equal(3, Selected);
-            Assert.Equal(Dates[3], Text("Question"));
+            Assert.Equal(Dates[3], Shown("Question"));
             Assert.Equal("Date4", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
 
             int right = Enumerable.Range(0, 2).Count(i => Given[i] == Expected[i]);
             Run("wait 2.1", "click Finish", "click Yes", "click Achievements");
-            Assert.Equal(right.ToString(), Text("RightAnswers"));
-            Assert.Equal((2 - right).ToString(), Text("WrongAnswers"));
+            Assert.Equal(right.ToString(), Shown("RightAnswers"));
+            Assert.Equal((2 - right).ToString(), Shown("WrongAnswers"));
             Run("click Home");
         }
         NoErrors();
@@ -79,7 +78,7 @@ public class CalendarTests : GameTest
     {
         OpenApp();
         Play("Calendar", "choose LeftmostKey 2", "choose ZerothKey 3", "choose AbbreviationDays 1", "choose Timer 1");
-        Assert.Equal(new[] { "TU", "WE", "TH", "FR", "SA", "SU", "MO" }, Enumerable.Range(1, 7).Select(i => Text($"Day{i}/Day{i}Label")));
+        Assert.Equal(new[] { "TU", "WE", "TH", "FR", "SA", "SU", "MO" }, Enumerable.Range(1, 7).Select(i => Shown($"Day{i}/Day{i}Label")));
         Assert.Null(host.Find("GameTimer"));
         Assert.All(Expected, d => Assert.Contains(d, Week.Select(w => w.Substring(0, 2))));
 
@@ -98,13 +97,13 @@ public class CalendarTests : GameTest
         int right = Enumerable.Range(0, 6).Count(i => Given[i] == Expected[i]);
         bool firstRight = Given[0] == Expected[0];
         Run("wait 2.1", "click Finish", "click Yes");
-        Assert.Equal("-", Text("DateResult7/AnswerBox/Answer"));
+        Assert.Equal("-", Shown("DateResult7/AnswerBox/Answer"));
         Assert.Equal("CalendarWrong", Sprite("DateResult7"));
         Assert.Equal(firstRight ? "CalendarCorrect" : "CalendarWrong", Sprite("DateResult1"));
         Assert.Equal(6, Logic.totalSumsAttemptedCalendar);
         Run("click Achievements");
-        Assert.Equal(right.ToString(), Text("RightAnswers"));
-        Assert.Equal((6 - right).ToString(), Text("WrongAnswers"));
+        Assert.Equal(right.ToString(), Shown("RightAnswers"));
+        Assert.Equal((6 - right).ToString(), Shown("WrongAnswers"));
         NoErrors();
     }
 
@@ -123,7 +122,7 @@ public class CalendarTests : GameTest
         Assert.Equal(6, Selected);
         Run("click Date2");
         Assert.Equal(1, Selected);
-        Assert.Equal(Dates[1], Text("Question"));
+        Assert.Equal(Dates[1], Shown("Question"));
         Run("click Day3");
         Assert.Equal("TUE", Given[1]);
         Assert.Equal(6, Selected);
@@ -151,14 +150,14 @@ public class CalendarTests : GameTest
         Run("key Return");
         for (int i = 0; i < 130; i++)
         {
-            var date = DateTime.ParseExact(Host.Plain(Text($"DateResult{i + 1}/DateBox/Date")), Formats[0], CultureInfo.InvariantCulture);
-            Assert.Equal(Week[(int)date.DayOfWeek], Text($"DateResult{i + 1}/DayBox/Day"));
+            var date = DateTime.ParseExact(Host.Plain(Shown($"DateResult{i + 1}/DateBox/Date")), Formats[0], CultureInfo.InvariantCulture);
+            Assert.Equal(Week[(int)date.DayOfWeek], Shown($"DateResult{i + 1}/DayBox/Day"));
             Assert.Equal(i % 2 == 0 && i < 129 ? "CalendarCorrect" : "CalendarWrong", Sprite($"DateResult{i + 1}"));
         }
         Assert.Null(host.Find("BigDateResultView"));
         Run("click Achievements");
-        Assert.Equal("65", Text("RightAnswers"));
-        Assert.Equal("65", Text("WrongAnswers"));
+        Assert.Equal("65", Shown("RightAnswers"));
+        Assert.Equal("65", Shown("WrongAnswers"));
         NoErrors();
     }
 
@@ -186,13 +185,13 @@ public class CalendarTests : GameTest
         Run("wait 0.1", "key Return", "key Return");
 
         Assert.Null(host.Find("DateResult1"));
-        Assert.Equal("200", Text("BigDateResult200/NoBox/No"));
+        Assert.Equal("200", Shown("BigDateResult200/NoBox/No"));
         Assert.Equal("CalendarCorrect", Sprite("BigDateResult1"));
         Assert.Equal("CalendarWrong", Sprite("BigDateResult2"));
         Assert.Equal(200, Logic.totalSumsAttemptedCalendar);
         Run("click Achievements");
-        Assert.Equal("50", Text("RightAnswers"));
-        Assert.Equal("150", Text("WrongAnswers"));
+        Assert.Equal("50", Shown("RightAnswers"));
+        Assert.Equal("150", Shown("WrongAnswers"));
         NoErrors();
     }
 }

@@ -16,10 +16,10 @@ public class DivisionTests : GameTest
         Run("click Division", $"choose AnswerType {answerType}", $"choose QuestionType {questionType}", "click Start", "wait 5");
     }
 
-    double Shown(string name) => double.Parse(Host.Plain(Get<TextMeshProUGUI>(name).text));
+    double Number(string name) => double.Parse(Shown(name));
 
     /// <summary>The shown question's quotient, rounded to five places as the rules ask.</summary>
-    string Quotient() => Math.Round(Shown("Dividend") / Shown("Divisor"), 5).ToString();
+    string Quotient() => Math.Round(Number("Dividend") / Number("Divisor"), 5).ToString();
 
     string Boxes(string prefix, int count) => string.Concat(Enumerable.Range(0, count).Reverse().Select(i => Get<TMP_InputField>(prefix + i).text));
 
@@ -35,8 +35,8 @@ public class DivisionTests : GameTest
         for (int q = 0; q < 10; q++)
         {
             Assert.Equal("Q" + (q + 1), Get<TextMeshProUGUI>("QuestionNumber").text);
-            Assert.Equal(10, Host.Plain(Get<TextMeshProUGUI>("Dividend").text).Length);
-            Assert.NotEqual(0, Shown("Dividend") % Shown("Divisor"));
+            Assert.Equal(10, Shown("Dividend").Length);
+            Assert.NotEqual(0, Number("Dividend") % Number("Divisor"));
             typed[q] = q < 7 ? Quotient() : Wrong(Quotient());
             Run("type " + typed[q]);
             Assert.Equal(typed[q], Boxes("Box", 16).Trim());
@@ -66,8 +66,8 @@ public class DivisionTests : GameTest
         Assert.Null(host.Find("Box0"));
         for (int q = 0; q < 10; q++)
         {
-            Assert.Equal(10, Host.Plain(Get<TextMeshProUGUI>("Dividend").text).Length);
-            Assert.Equal(0, Shown("Dividend") % Shown("Divisor"));
+            Assert.Equal(10, Shown("Dividend").Length);
+            Assert.Equal(0, Number("Dividend") % Number("Divisor"));
             string answer = q == 0 ? Wrong(Quotient()) : Quotient();
             Assert.Equal(5, answer.Length);
             Run("type " + answer[..2] + "." + answer[2..]);

@@ -11,7 +11,6 @@ public class FlashAnzanTests : GameTest
 {
     FlashAnzanLogic Logic => Object.FindObjectOfType<FlashAnzanLogic>();
     int Index => Field<int>(Logic, "curSum");
-    string TextOf(string name) => Host.Plain(Get<TMP_Text>(name)?.text);
 
     void StartGame()
     {
@@ -43,20 +42,20 @@ public class FlashAnzanTests : GameTest
         StartGame();
         Run("key Return");
         Assert.Equal(0, Index);
-        Assert.Equal("Round 1", TextOf("Round"));
-        Assert.Equal("Question 1", TextOf("Question"));
-        Assert.Equal("Numbers shown:  3", TextOf("NumbersShown"));
+        Assert.Equal("Round 1", Shown("Round"));
+        Assert.Equal("Question 1", Shown("Question"));
+        Assert.Equal("Numbers shown:  3", Shown("NumbersShown"));
         var beep = Field<AudioSource>(Logic, "_BeepAudioSource");
         var numbers = FlashedNumbers();
         Assert.Equal(3, numbers.Count);
         Assert.Equal(3, beep.plays);
         Assert.All(numbers, n => Assert.InRange(n, 1, 9));
         Assert.Equal(numbers.Sum(), Field<int[]>(Logic, "correctAns")[0]);
-        Assert.Equal("Question 1", TextOf("AnswerQuestion"));
+        Assert.Equal("Question 1", Shown("AnswerQuestion"));
 
         Run("type " + numbers.Sum() + "x", "key Return");
         Assert.Equal(numbers.Sum(), Field<int[]>(Logic, "userGivenAns")[0]);
-        Assert.Equal("Question 2", TextOf("Question"));
+        Assert.Equal("Question 2", Shown("Question"));
         Assert.Equal(1, Index);
 
         FlashedNumbers();
@@ -64,7 +63,7 @@ public class FlashAnzanTests : GameTest
         Assert.NotNull(host.Find("Answer"));
         Run("wait 0.2");
         Assert.Equal(7, Field<int[]>(Logic, "userGivenAns")[1]);
-        Assert.Equal("Question 3", TextOf("Question"));
+        Assert.Equal("Question 3", Shown("Question"));
         Assert.Contains("selected: Submit", Run("show"));
         NoErrors();
     }
@@ -130,7 +129,7 @@ public class FlashAnzanTests : GameTest
         Run("click Start", "wait 5.9");
         Assert.Null(host.Find("Round"));
         Run("wait 0.2");
-        Assert.Equal("Round 1", TextOf("Round"));
+        Assert.Equal("Round 1", Shown("Round"));
         Assert.Null(host.Find("GameTimer"));
         var beep = Field<AudioSource>(Logic, "_BeepAudioSource");
         Assert.False(beep.gameObject.activeSelf);

@@ -21,7 +21,6 @@ public class MultiplicationTests : GameTest
         Run("click Start", "wait 5.2");
     }
 
-    string Shown(string name) => Host.Plain(Get<TMP_Text>(name).text);
     string Product(string prefix) => (BigInteger.Parse(Shown(prefix + "First")) * BigInteger.Parse(Shown(prefix + "Second"))).ToString();
     int Visible(string prefix, int count) => Enumerable.Range(1, count).Count(n => host.Find(prefix + n) != null);
     static string Selected => EventSystem.current.currentSelectedGameObject?.name;

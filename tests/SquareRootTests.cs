@@ -21,7 +21,6 @@ public class SquareRootTests : GameTest
         logic = UnityEngine.Object.FindObjectOfType<MentalSquareRootLogic>();
     }
 
-    string Shown(string name) => Host.Plain(Get<TextMeshProUGUI>(name).text);
     string Selected => UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name;
     string Root(int question) => logic.totalGivenSums[question - 1].answer;
     string Digits(int question) => Root(question).Replace(".", "");
