@@ -22,8 +22,6 @@ public partial class AppScene
 
     partial void BuildFlashAnzan()
     {
-        // The mode object would share its name with the main menu's FlashAnzan button.
-        flashAnzan.gameObject.name = "FlashAnzanMode";
         var rows = settingsRows[6];
         Set(flashAnzan, "_beepAudioSettingsDD", Dropdown("Beep", rows, flashAnzan._OnBeepAudioSettingChanged));
         Set(flashAnzan, "_timerDD", Dropdown("FlashTimer", rows, flashAnzan._OnTimerSettingChanged));

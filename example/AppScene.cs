@@ -140,7 +140,7 @@ public partial class AppScene
 
     T Mode<T>(GameObject background, int mode) where T : MonoBehaviour
     {
-        var logic = Make<T>(typeof(T).Name.Replace("Logic", ""), background, false);
+        var logic = Make<T>(typeof(T).Name, background, false);
         Set(logic, "uIPanelManager", ui);
         Set(logic, "buttonManager", buttons);
         Set(logic, "languageManager", language);

@@ -11,7 +11,7 @@ using Xunit;
 
 public class AdditionTests : GameTest
 {
-    MentalAdditionLogic Logic => Get<MentalAdditionLogic>("MentalAddition");
+    MentalAdditionLogic Logic => Get<MentalAdditionLogic>("MentalAdditionLogic");
 
 
     string Boxes() => string.Concat(Logic.answerTextField.Select(f => f.text));

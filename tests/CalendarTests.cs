@@ -14,7 +14,7 @@ public class CalendarTests : GameTest
     static readonly string[] Formats = { "dd - MM - yyyy", "dd - MMM - yyyy", "MM - dd - yyyy", "MMM - dd - yyyy", "yyyy - MM - dd", "yyyy - MMM - dd", "yyyy - dd - MM", "yyyy - dd - MMM" };
     static readonly string[] Week = { "SUN", "MON", "TUE", "WED", "THU", "FRI", "SAT" };
 
-    MentalCalendarLogic Logic => Get<MentalCalendarLogic>("MentalCalendar");
+    MentalCalendarLogic Logic => Get<MentalCalendarLogic>("MentalCalendarLogic");
     int Selected => Field<int>(Logic, "currentSelectedSum");
     string[] Dates => Field<string[]>(Logic, "storedDate");
     string[] Expected => Field<string[]>(Logic, "storedDatesDays");

@@ -24,8 +24,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public override string ToString() => name;
     }
 
     public class GameObject : Object
@@ -38,11 +36,6 @@ namespace UnityEngine
             this.name = name;
             AddComponent<RectTransform>();
             SceneManagement.SceneManager.AddRoot(this);
-        }
-
-        public GameObject(string name, params Type[] types) : this(name)
-        {
-            foreach (var t in types) AddComponent(t);
         }
 
         public Transform transform => (Transform)components[0];
@@ -118,7 +111,6 @@ namespace UnityEngine
         internal readonly List<Transform> children = new();
         Transform parentTransform;
         public Vector3 localScale = Vector3.one;
-        public Vector3 position;
 
         public Transform parent
         {
@@ -179,9 +171,6 @@ namespace UnityEngine
             co.Step(null);
             return co;
         }
-
-        public Coroutine StartCoroutine(string methodName) =>
-            StartCoroutine((IEnumerator)Lifecycle.FindMethod(GetType(), methodName).Invoke(this, null));
 
         public void StopCoroutine(Coroutine routine)
         {

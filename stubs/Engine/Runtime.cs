@@ -13,13 +13,11 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static int frameCount { get; private set; }
 
         internal static void Advance()
         {
             deltaTime = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
             time += deltaTime;
-            frameCount++;
         }
     }
 
@@ -40,28 +38,26 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
-        public static FullScreenMode fullScreenMode { get; private set; } = FullScreenMode.FullScreenWindow;
 
         public static void SetResolution(int width, int height, FullScreenMode mode)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreenMode = mode;
         }
     }
 
     public enum KeyCode
     {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Exclaim = 33,
-        Ampersand = 38, Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
+        None = 0, Backspace = 8, Return = 13, Space = 32,
+        Ampersand = 38, Asterisk = 42, Plus = 43, Minus = 45, Period = 46,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         Equals = 61, Underscore = 95,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
         Delete = 127,
         Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
-        KeypadPeriod = 266, KeypadDivide, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter, KeypadEquals,
+        KeypadDivide = 267, KeypadMultiply, KeypadMinus, KeypadPlus, KeypadEnter,
         UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        RightShift = 303, LeftShift, RightControl, LeftControl
+        RightShift = 303, LeftShift
     }
 
     /// <summary>Keyboard state per frame; the host presses and releases keys between frames.</summary>
@@ -164,7 +160,6 @@ namespace UnityEngine
     {
         public const float Epsilon = float.Epsilon;
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
         public static float Clamp(float v, float min, float max) => Math.Clamp(v, min, max);
         public static int Clamp(int v, int min, int max) => Math.Clamp(v, min, max);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0f, 1f);

@@ -111,7 +111,6 @@ namespace UnityEngine.Networking
         public DownloadHandlerBuffer downloadHandler;
         public Result result { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public UnityWebRequest(string url, string method)
         {
@@ -139,11 +138,10 @@ namespace UnityEngine.Networking
                     if (headers.TryGetValue("Content-Type", out var type)) message.Content.Headers.TryAddWithoutValidation("Content-Type", type);
                 }
                 using var response = await client.SendAsync(message);
-                responseCode = (long)response.StatusCode;
                 string body = await response.Content.ReadAsStringAsync();
                 if (downloadHandler != null) downloadHandler.text = body;
                 result = response.IsSuccessStatusCode ? Result.Success : Result.ProtocolError;
-                if (!response.IsSuccessStatusCode) error = $"HTTP/1.1 {responseCode} {response.ReasonPhrase}";
+                if (!response.IsSuccessStatusCode) error = $"HTTP/1.1 {(int)response.StatusCode} {response.ReasonPhrase}";
             }
             catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException)
             {

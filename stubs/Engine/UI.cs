@@ -138,7 +138,7 @@ namespace UnityEngine.UI
 
     public class GridLayoutGroup : Behaviour
     {
-        public Vector2 cellSize, spacing;
+        public Vector2 cellSize;
     }
 }
 
