@@ -49,7 +49,7 @@ public class Host
     public GameObject Find(string name)
     {
         var parts = name.Split('/');
-        foreach (var go in Everything())
+        foreach (var go in SceneManager.AllObjects())
         {
             if (!Visible(go)) continue;
             var t = go.transform;
@@ -63,8 +63,6 @@ public class Host
         }
         return null;
     }
-
-    public static IEnumerable<GameObject> Everything() => SceneManager.AllObjects();
 
     public string Execute(string line)
     {
@@ -206,7 +204,7 @@ public class Host
             output.AppendLine($"top bar: [{logo?.name}] {Plain(Find("TopBarTitle")?.GetComponent<TMP_Text>()?.text)} | {Plain(Find("TopBarSubtitle")?.GetComponent<TMP_Text>()?.text)}");
         }
         var buttons = new List<string>();
-        foreach (var go in Everything().Where(Visible))
+        foreach (var go in SceneManager.AllObjects().Where(Visible))
         {
             if (go.name.StartsWith("TopBar")) continue;
             foreach (var c in go.GetComponentsInChildren<Component>().Where(c => c.gameObject == go))
