@@ -76,7 +76,7 @@ public class AdditionTests : GameTest
         Assert.Equal("", Logic.totalAns[0].singleDigitFromAnsAdd[3]);
         Assert.Equal(123, Logic.userGivenAnswers[0]);
 
-        Run("key LeftArrow", "key Backspace");
+        Run("key LeftArrow", "key Delete");
         Assert.Equal("12", Boxes());
         Assert.Equal(12, Logic.userGivenAnswers[0]);
         Assert.Equal(new[] { 1, 2, 3 }, Highlighted());

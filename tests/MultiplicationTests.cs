@@ -225,7 +225,7 @@ public class MultiplicationTests : GameTest
         Assert.Equal(0, Field<int>(logic, "currectSelectedAnsField"));
         Assert.Equal("", logic.totalAns[0].singleDigitFromAnsMul[0]);
         string answer = Product("V");
-        Run("type " + answer, "key LeftArrow", "key Backspace");
+        Run("key Backspace", "type " + answer, "key LeftArrow", "key Backspace");
         Assert.Equal(BigInteger.Parse(answer.Remove(2, 1)), logic.userGivenAnswers[0]);
         Assert.Equal("", Get<TMP_InputField>("VAnswer3").text);
         Run("type " + answer[2]);

@@ -102,6 +102,18 @@ public class SquareRootTests : GameTest
     }
 
     [Fact]
+    public void AFullLastBoxDropsTheCharactersOfTheKeysThatFollow()
+    {
+        Play();
+        Run("type " + Digits(1), "hold LeftShift", "key 8", "key 7", "key =", "release LeftShift");
+        Assert.Equal("Q2", Shown("SelectedQuestion"));
+        Assert.Equal(Root(1), logic.userGivenAnswers[0]);
+        Run("wait 2", "click Finish", "click Yes");
+        Assert.Equal("36", Shown("Row1Points"));
+        NoErrors();
+    }
+
+    [Fact]
     public void EnterWalksTheQuestionsAndOpensTheConfirmationAtTheEnd()
     {
         Play();

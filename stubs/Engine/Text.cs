@@ -84,12 +84,13 @@ namespace TMPro
             onSelect.Invoke(value);
         }
 
-        /// <summary>Keys typed while focused: focus selects all, so the first key replaces the text,
-        /// and so does a key typed into a full field.</summary>
-        internal void Type(string chars, bool backspace)
+        /// <summary>Keys typed while focused: focus selects all, so the first key replaces the text;
+        /// a key typed into a full field with nothing selected is dropped; Delete removes only a
+        /// selection, as the caret stands at the end.</summary>
+        internal void Type(string chars, bool backspace, bool delete)
         {
             if (!interactable) return;
-            if (backspace)
+            if (backspace || delete && allSelected)
             {
                 text = allSelected || value.Length == 0 ? "" : value.Substring(0, value.Length - 1);
                 allSelected = false;
@@ -103,7 +104,8 @@ namespace TMPro
                 }
                 if (contentType == ContentType.IntegerNumber && !char.IsDigit(c) && !(c == '-' && value.Length == 0)) continue;
                 if (contentType == ContentType.DecimalNumber && !char.IsDigit(c) && !(c == '.' && !value.Contains('.')) && !(c == '-' && value.Length == 0)) continue;
-                text = characterLimit > 0 && value.Length >= characterLimit ? c.ToString() : value + c;
+                if (characterLimit > 0 && value.Length >= characterLimit) continue;
+                text = value + c;
             }
         }
     }

@@ -173,7 +173,7 @@ namespace UnityEngine.EventSystems
             try
             {
                 var field = selected.GetComponent<TMPro.TMP_InputField>();
-                if (field != null) field.Type(Input.inputString, Input.GetKeyDown(KeyCode.Backspace));
+                if (field != null) field.Type(Input.inputString, Input.GetKeyDown(KeyCode.Backspace), Input.GetKeyDown(KeyCode.Delete));
                 else if (Input.GetKeyDown(KeyCode.Return) || Input.GetKeyDown(KeyCode.KeypadEnter) || Input.GetKeyDown(KeyCode.Space))
                     selected.GetComponent<Selectable>()?.OnSubmit();
             }
