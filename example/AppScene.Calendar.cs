@@ -45,8 +45,8 @@ public partial class AppScene
         var large = Obj("BigDates", scroll.gameObject, false);
         Set(calendar, "smallContentGameobject", small);
         Set(calendar, "largeContentGameobject", large);
-        calendar.smallModeSums = Enumerable.Range(1, 130).Select(n => CalendarTile(Button("Date" + n, small).gameObject, "No", "Date", "Answer")).ToArray();
-        calendar.largeModeSums = Enumerable.Range(1, 200).Select(n => CalendarTile(Button("BigDate" + n, large).gameObject, "No", "Date", "Answer")).ToArray();
+        calendar.smallModeSums = Enumerable.Range(1, 130).Select(n => CalendarTile(Button("Date" + n, small).gameObject, "Number", "Date", "Answer")).ToArray();
+        calendar.largeModeSums = Enumerable.Range(1, 200).Select(n => CalendarTile(Button("BigDate" + n, large).gameObject, "Number", "Date", "Answer")).ToArray();
 
         Set(calendar, "unsolvedColourOne", Art("CalendarUnsolved"));
         Set(calendar, "unsolvedColourTwo", Art("BigCalendarUnsolved"));
@@ -64,8 +64,8 @@ public partial class AppScene
         var largeResults = Obj("BigDateResults", Obj("BigDateResultView", results, false));
         Set(calendar, "smallResultContentGameobject", smallResults);
         Set(calendar, "LargeResultContentGameobject", largeResults);
-        calendar.smallModeResult = Enumerable.Range(1, 130).Select(n => CalendarTile(Image("DateResult" + n, smallResults).gameObject, "No", "Date", "Answer", "Day")).ToArray();
-        calendar.largeModeResult = Enumerable.Range(1, 200).Select(n => CalendarTile(Image("BigDateResult" + n, largeResults).gameObject, "No", "Date", "Answer", "Day")).ToArray();
+        calendar.smallModeResult = Enumerable.Range(1, 130).Select(n => CalendarTile(Image("DateResult" + n, smallResults).gameObject, "Number", "Date", "Answer", "Day")).ToArray();
+        calendar.largeModeResult = Enumerable.Range(1, 200).Select(n => CalendarTile(Image("BigDateResult" + n, largeResults).gameObject, "Number", "Date", "Answer", "Day")).ToArray();
     }
 
     /// <summary>A tile's children, each a box holding its text, in the order the script reads them.</summary>

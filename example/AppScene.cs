@@ -199,7 +199,7 @@ public partial class AppScene
         Button("Start", settingsScreen, ui.EnableConcentrationPanel, "Start");
         Button("Back", settingsScreen, ui.SetMainMenu, "Back");
 
-        var group = Obj("InstructionGroup", background, false);
+        var group = Obj("InstructionGroup", settingsScreen, false);
         Set(ui, "InstructionPanelGroupObj", group);
         var scroll = Make<ScrollRect>("InstructionScroll", group);
         scroll.verticalScrollbar = Make<Scrollbar>("InstructionScrollbar", group);

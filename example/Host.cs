@@ -192,8 +192,15 @@ public class Host
 
     public static string Plain(string text) => Regex.Replace(text ?? "", "<[^>]*>", "");
 
-    /// <summary>What a person sees: the top bar, each active text by its object's name, the fields,
-    /// dropdowns, toggles and buttons, the selected object and the window size.</summary>
+    /// <summary>An image is seen when it has a sprite, is enabled and not faded out.</summary>
+    static bool Seen(Image image) => image != null && image.sprite != null && image.enabled && image.color.a > 0;
+
+    /// <summary>A text's colour, where a script changed it from the default white.</summary>
+    static string Tint(Color c) => c.Equals(Color.white) ? "" : $" (#{(int)Math.Round(c.r * 255):X2}{(int)Math.Round(c.g * 255):X2}{(int)Math.Round(c.b * 255):X2})";
+
+    /// <summary>What a person sees: the top bar, each active text by its object's name (with its
+    /// colour where a script changed it), each image's sprite, the fields, dropdowns, toggles and
+    /// buttons, the selected object and the window size.</summary>
     public string Show()
     {
         var output = new StringBuilder();
@@ -212,7 +219,10 @@ public class Host
                 switch (c)
                 {
                     case TMP_Text t when Plain(t.text).Trim().Length > 0 && go.transform.parent?.GetComponent<Button>() == null:
-                        output.AppendLine($"{go.name}: {Plain(t.text)}");
+                        output.AppendLine($"{go.name}: {Plain(t.text)}{Tint(t.color)}");
+                        break;
+                    case Image i when go.GetComponent<Selectable>() == null && Seen(i):
+                        output.AppendLine($"{go.name}: [{i.sprite.name}]");
                         break;
                     case TMP_InputField f:
                         output.AppendLine($"{go.name}: [{f.text}]");
@@ -225,7 +235,8 @@ public class Host
                         break;
                     case Button b:
                         string label = go.GetComponentInChildren<TMP_Text>()?.text;
-                        buttons.Add(go.name + (label != null && label != go.name ? $" ({Plain(label)})" : "") + (b.interactable ? "" : " (locked)"));
+                        var image = go.GetComponent<Image>();
+                        buttons.Add(go.name + (label != null && label != go.name ? $" ({Plain(label)})" : "") + (Seen(image) ? $" [{image.sprite.name}]" : "") + (b.interactable ? "" : " (locked)"));
                         break;
                 }
             }

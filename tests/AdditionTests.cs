@@ -148,7 +148,11 @@ public class AdditionTests : GameTest
         var numbers = Logic.totalGivenSums.Select(s => s.randomGeneratedNumbers.ToArray()).ToArray();
 
         Run("key Return");
-        Assert.Contains("Scoreboard", Run("show"));
+        string shown = Run("show");
+        Assert.Contains("Scoreboard", shown);
+        Assert.Contains($"Row1Answer: {sums[0]} (#56C38C)", shown);
+        Assert.Contains("Row3Answer: 12345678901 (#2A2A2A)", shown);
+        Assert.Contains("Row3Mark: [WrongAnswer]", shown);
         for (int n = 1; n <= 10; n++)
         {
             bool right = (n - 1) % 3 != 2;

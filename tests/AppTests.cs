@@ -12,12 +12,15 @@ public class AppTests : GameTest
     public void SplashGivesWayToTheMainMenu()
     {
         UnityEngine.SceneManagement.SceneManager.Open(1);
+        Assert.Null(host.Find("Addition"));
         host.Wait(1);
         Assert.Null(host.Find("Addition"));
+        Assert.Contains("SplashBackground: [SplashBackground]", host.Show());
         host.Wait(2.5f);
         Assert.NotNull(host.Find("Addition"));
         Assert.Equal(0f, Get<Image>("SplashBackground").color.a);
         Assert.Contains("top bar: [BlueLogo]", host.Show());
+        Assert.DoesNotContain("Splash", host.Show());
         NoErrors();
     }
 
@@ -86,6 +89,9 @@ public class AppTests : GameTest
         Run("click InstructionBack");
         Assert.Null(host.Find("InstructionGroup"));
         Assert.NotNull(host.Find("Settings1"));
+        Run("click Instructions", "click Back");
+        Assert.NotNull(host.Find("Multiplication"));
+        Assert.Null(host.Find("InstructionText"));
         NoErrors();
     }
 

@@ -96,6 +96,7 @@ public class CalendarTests : GameTest
 
         int right = Enumerable.Range(0, 6).Count(i => Given[i] == Expected[i]);
         bool firstRight = Given[0] == Expected[0];
+        Assert.Equal("clicked No", Run("wait 2.1", "click Finish", "click No"));
         Run("wait 2.1", "click Finish", "click Yes");
         Assert.Equal("-", Shown("DateResult7/AnswerBox/Answer"));
         Assert.Equal("CalendarWrong", Sprite("DateResult7"));
@@ -185,7 +186,7 @@ public class CalendarTests : GameTest
         Run("wait 0.1", "key Return", "key Return");
 
         Assert.Null(host.Find("DateResult1"));
-        Assert.Equal("200", Shown("BigDateResult200/NoBox/No"));
+        Assert.Equal("200", Shown("BigDateResult200/NumberBox/Number"));
         Assert.Equal("CalendarCorrect", Sprite("BigDateResult1"));
         Assert.Equal("CalendarWrong", Sprite("BigDateResult2"));
         Assert.Equal(200, Logic.totalSumsAttemptedCalendar);

@@ -344,12 +344,9 @@ namespace UnityEngine
                 if (co.owner == owner) co.done = true;
         }
 
-        /// <summary>One frame: time, Start and Update, Invoke, coroutines, end of frame.</summary>
-        public static void Frame()
+        /// <summary>Start, once, for each of these behaviours that is still active and enabled.</summary>
+        internal static void Start(List<MonoBehaviour> behaviours)
         {
-            Time.Advance();
-            EventSystems.EventSystem.current?.Process();
-            var behaviours = Lifecycle.behaviours.Where(b => b.isActiveAndEnabled).ToList();
             foreach (var b in behaviours)
             {
                 if (b.isActiveAndEnabled && !b.started)
@@ -358,6 +355,15 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
             }
+        }
+
+        /// <summary>One frame: time, Start and Update, Invoke, coroutines, end of frame.</summary>
+        public static void Frame()
+        {
+            Time.Advance();
+            EventSystems.EventSystem.current?.Process();
+            var behaviours = Lifecycle.behaviours.Where(b => b.isActiveAndEnabled).ToList();
+            Start(behaviours);
             foreach (var b in behaviours)
                 if (b.isActiveAndEnabled) Call(b, "Update");
             foreach (var due in invokes.Where(i => i.at <= Time.time).ToList())

@@ -11,7 +11,8 @@ using UnityEngine;
 namespace UnityEngine.SceneManagement
 {
     /// <summary>Scenes by build index: the host registers a builder for each; loading tears down the
-    /// present scene and builds the next one at the end of the frame.</summary>
+    /// present scene and builds the next one at the end of the frame, through its Start methods,
+    /// so the first screen drawn is the one they leave.</summary>
     public static class SceneManager
     {
         public static readonly Dictionary<int, Action> scenes = new();
@@ -55,6 +56,7 @@ namespace UnityEngine.SceneManagement
             foreach (var go in AllObjects().ToList())
                 if (go.activeInHierarchy)
                     foreach (var b in go.components.OfType<Behaviour>().ToList()) Lifecycle.Activate(b);
+            Lifecycle.Start(Lifecycle.behaviours.Where(b => b.isActiveAndEnabled).ToList());
         }
     }
 }
