@@ -86,7 +86,7 @@ public class Host
                 if (size.Length != 2 || !int.TryParse(size[0], out int w) || !int.TryParse(size[1], out int h) || w <= 0 || h <= 0) return "resize takes a width and a height";
                 Screen.SetResolution(w, h, FullScreenMode.Windowed);
                 Frame();
-                return $"window {Screen.width}x{Screen.height}";
+                return $"window {Screen.width}x{Screen.height} {Screen.fullScreenMode}";
             case "show": return Show();
             default: return "unknown command: " + verb + "\n" + Help;
         }
@@ -243,7 +243,7 @@ public class Host
         }
         if (buttons.Count > 0) output.AppendLine("buttons: " + string.Join(", ", buttons));
         output.AppendLine("selected: " + (EventSystem.current?.currentSelectedGameObject?.name ?? "nothing"));
-        output.Append($"window: {Screen.width}x{Screen.height}");
+        output.Append($"window: {Screen.width}x{Screen.height} {Screen.fullScreenMode}");
         return output.ToString();
     }
 }

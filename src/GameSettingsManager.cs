@@ -23,8 +23,8 @@ public class GameSettingsManager : MonoBehaviour
         // shrinks in height.
         int height = (int)(width / (16f / 9f)); // Calculate height for 16:9 aspect ratio
 
-        // Set resolution using FullScreenMode.FullScreenWindow
-        Screen.SetResolution(width, height, FullScreenMode.FullScreenWindow);
+        // Set resolution, keeping the current full-screen or windowed mode
+        Screen.SetResolution(width, height, Screen.fullScreenMode);
     }
 
     private void CheckAndSetResolution()

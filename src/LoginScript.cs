@@ -29,6 +29,24 @@ public class LogoutResponse
     public bool status;
 }
 
+[System.Serializable]
+public class LoginRequest
+{
+    public string userName;
+    public string password;
+    public string ipAddress;
+    public string appName;
+}
+
+[System.Serializable]
+public class LogoutRequest
+{
+    public string userName;
+    public string authenticationToken;
+    public string ipAddress;
+    public string appName;
+}
+
 public class LoginScript : MonoBehaviour
 {
     [SerializeField]
@@ -55,12 +73,7 @@ public class LoginScript : MonoBehaviour
     private string logoutUrl = "https://api.beltetra.example/logout";
     IEnumerator Login()
     {
-        string jsonData = "{\n" +
-                          "  \"userName\": \"" + userName.text + "\",\n" +
-                          "  \"password\": \"" + password.text + "\",\n" +
-                          "  \"ipAddress\": \"" + ipAddress + "\",\n" +
-                          "  \"appName\": \"" + appName + "\"\n" +
-                          "}\n";
+        string jsonData = JsonUtility.ToJson(new LoginRequest { userName = userName.text, password = password.text, ipAddress = ipAddress, appName = appName });
 
         using (UnityWebRequest request = new UnityWebRequest(loginUrl, "POST"))
         {
@@ -131,12 +144,7 @@ public class LoginScript : MonoBehaviour
     {
         authToken = SecureTokenManager.LoadAuthToken();
 
-        string jsonData = "{\n" +
-                    "  \"userName\": \"" + userName.text + "\",\n" +
-                    "  \"authenticationToken\": \"" + authToken + "\",\n" +
-                    "  \"ipAddress\": \"" + ipAddress + "\",\n" +
-                    "  \"appName\": \"" + appName + "\"\n" +
-                    "}\n";
+        string jsonData = JsonUtility.ToJson(new LogoutRequest { userName = userName.text, authenticationToken = authToken, ipAddress = ipAddress, appName = appName });
 
         using (UnityWebRequest request = new UnityWebRequest(logoutUrl, "POST"))
         {
@@ -158,6 +166,7 @@ public class LoginScript : MonoBehaviour
                 if (response != null && response.status)
                 {
                     Debug.Log("Logout successful!");
+                    SecureTokenManager.SaveAuthToken("");
                 }
                 else
                 {

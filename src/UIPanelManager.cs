@@ -183,6 +183,7 @@ public class UIPanelManager : MonoBehaviour
     #endregion
 
     public Coroutine updateTimerCoroutine, updateConcentrationTimerCoroutine;
+    Coroutine confirmationCountdownCoroutine;
 
     public bool isInGameplay, isInConfirmation;
 
@@ -317,9 +318,12 @@ public class UIPanelManager : MonoBehaviour
 
         isInConfirmation = false;
 
-        StopCoroutine(ConfirmationCountdown());
+        if (confirmationCountdownCoroutine != null)
+        {
+            StopCoroutine(confirmationCountdownCoroutine);
+        }
 
-        StartCoroutine(ConfirmationCountdown());
+        confirmationCountdownCoroutine = StartCoroutine(ConfirmationCountdown());
     }
 
     IEnumerator ConfirmationCountdown()
@@ -521,8 +525,8 @@ public class UIPanelManager : MonoBehaviour
         if(mentalMultiplicationLogic.isHeavyGame &&  selectedGameModeNumber == 1) //FOR HEAVY MULTIPLICATION
         {
             // Heavy multiplication counts down, so the time used is the limit minus the time left.
-            // For example, a 120 s limit with 45 s left shows 75.00.
-            timerToShow = (VisualGameplayTimer <= 0) ? 00.00f : maxGameTime - VisualGameplayTimer;
+            // For example, a 120 s limit with 45 s left shows 75.00, and a run-out countdown the limit.
+            timerToShow = (VisualGameplayTimer <= 0) ? maxGameTime : maxGameTime - VisualGameplayTimer;
         }
         else
         {

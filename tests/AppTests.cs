@@ -44,8 +44,8 @@ public class AppTests : GameTest
     public void WindowIsPulledBackToSixteenByNine()
     {
         OpenApp();
-        Assert.Equal("window 1280x720", Run("resize 1280 1000"));
-        Assert.Equal("window 1000x562", Run("resize 1000 1000"));
+        Assert.Equal("window 1280x720 Windowed", Run("resize 1280 1000"));
+        Assert.Equal("window 1000x562 Windowed", Run("resize 1000 1000"));
     }
 
     [Fact]

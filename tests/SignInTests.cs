@@ -22,7 +22,7 @@ public sealed class SignInServer : IDisposable
         probe.Stop();
         Address = $"http://127.0.0.1:{port}";
         var dll = Path.Combine(AppContext.BaseDirectory, "SignInServer.dll");
-        process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --port {port} --user alice:secret") { RedirectStandardOutput = true });
+        process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --port {port} --user alice:secret --user \"bob:my\\\"pass\\1\"") { RedirectStandardOutput = true });
         Assert.StartsWith("listening", process.StandardOutput.ReadLine());
         process.StandardOutput.BaseStream.CopyToAsync(Stream.Null);
     }
@@ -38,7 +38,7 @@ public class SignInTests : GameTest, IClassFixture<SignInServer>
         host.Frame();
     }
 
-    string SignIn(string password) => Run("click UserName", "type alice", "click Password", "type " + password, "click Login", "wait 3");
+    string SignIn(string password, string user = "alice") => Run("click UserName", "type " + user, "click Password", "type " + password, "click Login", "wait 3");
 
     [Fact]
     public void GoodAccountReachesTheMainMenu()
@@ -47,6 +47,14 @@ public class SignInTests : GameTest, IClassFixture<SignInServer>
         Assert.Equal(1, SceneManager.activeSceneIndex);
         Assert.NotNull(host.Find("Addition"));
         Assert.NotEqual("", PlayerPrefs.GetString("AuthToken"));
+        NoErrors();
+    }
+
+    [Fact]
+    public void PasswordWithAQuoteAndABackslashSignsIn()
+    {
+        SignIn("my\"pass\\1", "bob");
+        Assert.Equal(1, SceneManager.activeSceneIndex);
         NoErrors();
     }
 

@@ -38,11 +38,13 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1920;
         public static int height { get; private set; } = 1080;
+        public static FullScreenMode fullScreenMode { get; private set; } = FullScreenMode.FullScreenWindow;
 
         public static void SetResolution(int width, int height, FullScreenMode mode)
         {
             Screen.width = width;
             Screen.height = height;
+            fullScreenMode = mode;
         }
     }
 
@@ -139,6 +141,8 @@ namespace UnityEngine
         static readonly JsonSerializerOptions options = new() { IncludeFields = true };
 
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
+
+        public static string ToJson(object obj) => JsonSerializer.Serialize(obj, obj.GetType(), options);
 
         /// <summary>Sets only the fields that the text names, as Unity does.</summary>
         public static void FromJsonOverwrite(string json, object target)
