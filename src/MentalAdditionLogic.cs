@@ -243,7 +243,7 @@ public class MentalAdditionLogic : MonoBehaviour
 
     /// <summary>
     /// Resets all per-round state before play begins: completed list, typed digits, parsed answers,
-    /// box texts and the Enter progress marker.
+    /// box texts and the Enter and KeypadPlus progress markers.
     /// </summary>
     public void StartGameTimer()
     {
@@ -252,6 +252,7 @@ public class MentalAdditionLogic : MonoBehaviour
         uIPanelManager.StartGameTimer(maxTimerTime, isTimerEnable, true, true);
 
         maxLoc = 0;
+        firstEntered = false;
 
         for (int i = 0; i < userGivenAnswers.Length; i++)
         {
@@ -400,7 +401,7 @@ public class MentalAdditionLogic : MonoBehaviour
             // starts at the first box of the rightmost group (Length - highlightedColumn).
             // Otherwise the cursor goes to the start of the group containing the rightmost empty
             // box. For example, with a group size of 3 and box 7 empty, the cursor moves to 7 - 2
-            // = 5.
+            // = 5. The shorter leftmost group starts at box 0.
             for (int i = totalAns[selectedSum].singleDigitFromAnsAdd.Length - 1; i >= 0; i--)
             {
                 int j = i;
@@ -410,7 +411,7 @@ public class MentalAdditionLogic : MonoBehaviour
                 }
                 else if (totalAns[selectedSum].singleDigitFromAnsAdd[i] == "")
                 {
-                    currectSelectedAnsField = j - (highlightedColumn - 1);
+                    currectSelectedAnsField = Math.Max(0, j - (highlightedColumn - 1));
                     break;
                 }
                 else
@@ -1312,12 +1313,13 @@ public class MentalAdditionLogic : MonoBehaviour
             buttonManager.SetSelectedButton(answerTextField[currectSelectedAnsField].gameObject);
             answerTextField[currectSelectedAnsField].gameObject.GetComponent<TMP_InputField>().Select();
 
-            // allAnsFilled becomes true only when every parsed answer has exactly 11 digits. It is
-            // set false again only in StartGameTimer.
+            // allAnsFilled becomes true only when every parsed answer has exactly 11 digits; the
+            // first shorter one sets it false again.
             for (int i = 0; i < userGivenAnswers.Length; i++)
             {
                 if (userGivenAnswers[i].ToString().Length != 11)
                 {
+                    allAnsFilled = false;
                     break;
                 }
                 else

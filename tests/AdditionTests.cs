@@ -107,6 +107,17 @@ public class AdditionTests : GameTest
     }
 
     [Fact]
+    public void RightToLeftReopenedQuestionPutsTheCursorOnTheShortLeftmostGroup()
+    {
+        Play("AnswerType 1", "ColumnHighlight 4");
+        Run("type 1234567890", "click Q2", "click Q1");
+        Assert.Equal(0, Logic.currectSelectedAnsField);
+        Run("type 9");
+        Assert.Equal("9", Logic.answerTextField[0].text);
+        NoErrors();
+    }
+
+    [Fact]
     public void KeysMoveBetweenQuestionsAsTheScriptSays()
     {
         Play();
