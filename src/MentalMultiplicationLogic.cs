@@ -832,8 +832,8 @@ public class MentalMultiplicationLogic : MonoBehaviour
         currectSelectedCheckBox = -1;
         // A problem whose answer is shorter than the correct answer is taken off the completed
         // list once it has been seen; a full-length answer is added only after the first input has
-        // set once.
-        if (Regex.Replace(totalGivenSums[selectedSum].ansFields.text, @"<mspace=0.1em>", "").Length < correctAnswers[selectedSum].ToString().Length)
+        // set once. The spaces that stand for empty boxes in the summary text are not counted.
+        if (Regex.Replace(totalGivenSums[selectedSum].ansFields.text, @"<mspace=0.1em>| ", "").Length < correctAnswers[selectedSum].ToString().Length)
         {
             if(totalGivenSums[selectedSum].isSumSeened)
             {
@@ -1164,7 +1164,7 @@ public class MentalMultiplicationLogic : MonoBehaviour
             if (!isHeavyGame)
             {
                 // allAnsFilled is set only when every answer, in order, is at least as long as its
-                // correct answer; the first short one stops the scan. It is never reset here.
+                // correct answer; the first short one clears it and stops the scan.
                 for (int i = 0; i < userGivenAnswers.Length; i++)
                 {
                     if (totalGivenSums[0].canChangeColour)
@@ -1178,6 +1178,7 @@ public class MentalMultiplicationLogic : MonoBehaviour
                         }
                         else
                         {
+                            allAnsFilled = false;
                             break;
                         }
                     }
@@ -1190,6 +1191,7 @@ public class MentalMultiplicationLogic : MonoBehaviour
                 {
                     if (string.IsNullOrEmpty(Heavy_AnswerTextField[i].text))
                     {
+                        allAnsFilled = false;
                         break;
                     }
                     else
@@ -1298,9 +1300,8 @@ public class MentalMultiplicationLogic : MonoBehaviour
                     }
                     CheckForAnswerChange(selectedSum);
                 }
-                // Because && binds tighter than ||, Ampersand skips the delay check and only
-                // Alpha7 is throttled.
-                if (Input.GetKey(KeyCode.Ampersand) || Input.GetKey(KeyCode.Alpha7) && timeSinceLastSwitchofRadio >= radioButtonSwitchDelayTime)
+                // Ampersand and Alpha7 are both throttled by the delay.
+                if ((Input.GetKey(KeyCode.Ampersand) || Input.GetKey(KeyCode.Alpha7)) && timeSinceLastSwitchofRadio >= radioButtonSwitchDelayTime)
                 {
                     if (RightRadioNumbers.Count > 0)
                     {

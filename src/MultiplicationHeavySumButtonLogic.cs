@@ -122,14 +122,13 @@ public class MultiplicationHeavySumButtonLogic : MonoBehaviour
     {
         System.Numerics.BigInteger range = maxValue - minValue;
 
-        double randomDouble = rnd.NextDouble();
+        // Random bytes, eight more than the range needs and with the sign byte cleared, give a
+        // positive number whose remainder picks any value from the minimum to the maximum.
+        byte[] randomBytes = new byte[range.ToByteArray().Length + 8];
+        rnd.NextBytes(randomBytes);
+        randomBytes[randomBytes.Length - 1] = 0;
 
-        double dRange = (double)range;
-
-        // Scales the range through a double, so only about 15 to 17 significant digits are random.
-        // For the 20-digit case the low digits of the offset come from the double's rounding
-        // rather than from the random draw.
-        return minValue + (System.Numerics.BigInteger)(dRange * randomDouble);
+        return minValue + new System.Numerics.BigInteger(randomBytes) % (range + 1);
     }
 
     /// <summary>

@@ -110,8 +110,8 @@ public class MultiplicationSumButtonLogic : MonoBehaviour
         sumNumText.text = sumNumber.ToString();
         ansFields.text = "";
         
-        // Runs on every OnEnable, so each re-enable adds the click listener again and one click
-        // then calls the handler several times.
+        // Removing first keeps a single listener when the slot is enabled again.
+        gameObject.GetComponent<Button>().onClick.RemoveListener(onSumButtonClick);
         gameObject.GetComponent<Button>().onClick.AddListener(onSumButtonClick);
 
         // Types up to 7 use the large layout and types from 8 up use the small one. The
@@ -222,10 +222,10 @@ public class MultiplicationSumButtonLogic : MonoBehaviour
         ulong Ans = 0;
         for (int i = 0; i < numberFields.Length; i++)
         {
-            // Random.Range with ulong arguments resolves to the float overload, so the top value
-            // is excluded only if the float rounding allows it. Values at 10 or 12 digits lose
-            // precision through the float.
-            Ans = (ulong)Random.Range(MinimumDigits, MaximumDigits);
+            // Random.Range has no ulong overload (ulong arguments fall back to the float one,
+            // which cannot hold 8 or more digits), so two int draws of nine digits each make an
+            // 18-digit value whose remainder picks any number from the minimum to the maximum.
+            Ans = MinimumDigits + ((ulong)Random.Range(0, 1000000000) * 1000000000 + (ulong)Random.Range(0, 1000000000)) % (MaximumDigits - MinimumDigits + 1);
 
             randomGeneratedNumbers[i] = Ans;
             numberFields[i].text = "<mspace=0.1em>" + Ans.ToString();

@@ -109,9 +109,8 @@ public class ShowHeavyMultiplicationResult : MonoBehaviour
             }
         }
 
-        // This compares the question type with the count of correct answers, not with the result
-        // of CorrectAns below.
-        if (mentalMultiplicationLogic.typeOfQuestion == mentalMultiplicationLogic.totalCorrectMulAns)
+        // The row's sprite tells whether the typed answer matches the product.
+        if (CorrectAns())
         {
             coloreImage.sprite = correctAnsSprite;
         }
@@ -199,9 +198,10 @@ public class ShowHeavyMultiplicationResult : MonoBehaviour
 
         for (int i = 0; i < inputFields.Length; i++)
         {
-            // With ||, a whitespace-only text still passes and is appended, but the Replace in
-            // CorrectAns removes its spaces.
-            if (!string.IsNullOrEmpty(inputFields[i].text) || !string.IsNullOrWhiteSpace(inputFields[i].text))
+            // Hidden slots keep an earlier, longer answer's digits and are skipped. With ||, a
+            // whitespace-only text still passes and is appended, but the Replace in CorrectAns
+            // removes its spaces.
+            if (inputFields[i].gameObject.activeSelf && (!string.IsNullOrEmpty(inputFields[i].text) || !string.IsNullOrWhiteSpace(inputFields[i].text)))
             {
                 mergeString += inputFields[i].text;
             }

@@ -171,6 +171,33 @@ public class MultiplicationTests : GameTest
         NoErrors();
     }
 
+    [Theory]
+    [InlineData(7, 10)]
+    [InlineData(8, 12)]
+    public void LongQuestionTypesDealEveryDigitAtRandom(int type, int digits)
+    {
+        Play("choose QuestionType " + type);
+        var numbers = Enumerable.Range(1, 10).SelectMany(q => new[] { Shown($"Q{q}First"), Shown($"Q{q}Second") }).ToArray();
+        Assert.All(numbers, n => Assert.Equal(digits, n.Length));
+        Assert.Contains(numbers.Select(ulong.Parse), n => (ulong)(float)n != n);
+    }
+
+    [Fact]
+    public void HeavyResultMarksEachRoundByItsOwnAnswer()
+    {
+        Play("choose QuestionType 10");
+        var offsets = new[] { "HeavyFirst", "HeavySecond" }.Select(f => BigInteger.Parse(Shown(f)) - BigInteger.Pow(10, 19));
+        Assert.Contains(offsets, n => (BigInteger)(double)n != n);
+        Run("type " + Wrong(Product("Heavy"), 34), "wait 1", "click Finish", "click Yes");
+        Assert.Equal("WrongAnswer", Get<Image>("HeavyResult").sprite.name);
+
+        Run("click Achievements", "click Home", "click Multiplication", "choose QuestionType 9", "click Start", "wait 5.2");
+        Run("type " + Product("Heavy"), "wait 1", "click Finish", "click Yes");
+        Assert.Equal("CorrectAnswer", Get<Image>("HeavyResult").sprite.name);
+        Assert.Equal("Right", Shown("HeavyRightText"));
+        NoErrors();
+    }
+
     [Fact]
     public void HeavyQuestionTypeForcesVerticalFormat()
     {
@@ -213,6 +240,17 @@ public class MultiplicationTests : GameTest
         Run("wait 0.1", "key Return");
         Assert.NotNull(host.Find("Confirmation"));
         Assert.Equal("Yes", Selected);
+        NoErrors();
+    }
+
+    [Fact]
+    public void APartlyTypedProblemClickedAgainStaysUnfinished()
+    {
+        Play();
+        Run("type 1", "click Q1", "key Return");
+        Assert.Equal("QuestionSeen", Get<Image>("Q1State").sprite.name);
+        Run("click Q10", "key Return");
+        Assert.Equal("Q1", Shown("VSelected"));
         NoErrors();
     }
 
