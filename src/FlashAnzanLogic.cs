@@ -605,11 +605,12 @@ public class FlashAnzanLogic : MonoBehaviour
         buttonManager.FlashASubmitBtn.Select();
 
         // The answer is stored under curSum, the same index that Update uses, so both paths fill
-        // the same slot.
+        // the same slot. Text that is no whole number, such as a lone '-', is stored as 0, the
+        // value of an empty answer.
         if (string.IsNullOrEmpty(answerBoxInputField.text))
             userGivenAns[curSum] = 0;
         else
-            userGivenAns[curSum] = (int.Parse(answerBoxInputField.text.ToString()));
+            int.TryParse(answerBoxInputField.text, out userGivenAns[curSum]);
         
         Debug.Log("Flash Anzan User Ans : " + userGivenAns[curSum]);
 
@@ -720,7 +721,7 @@ public class FlashAnzanLogic : MonoBehaviour
                 if (string.IsNullOrEmpty(answerBoxInputField.text))
                     userGivenAns[curSum] = 0;
                 else
-                    userGivenAns[curSum] = (int.Parse(answerBoxInputField.text.ToString()));
+                    int.TryParse(answerBoxInputField.text, out userGivenAns[curSum]);
 
                 curSum++;
 

@@ -69,6 +69,22 @@ public class FlashAnzanTests : GameTest
     }
 
     [Fact]
+    public void ALoneMinusCountsAsAnEmptyAnswerByEnterOrByTime()
+    {
+        StartGame();
+        Run("key Return");
+        FlashedNumbers();
+        Run("type -", "key Return");
+        Assert.Equal("Question 2", Shown("Question"));
+        FlashedNumbers();
+        Run("type -");
+        for (int i = 0; i < 1000 && Answering; i++) host.Frame();
+        Assert.Equal("Question 3", Shown("Question"));
+        Assert.Equal(new[] { 0, 0 }, Field<int[]>(Logic, "userGivenAns").Take(2));
+        NoErrors();
+    }
+
+    [Fact]
     public void WholeGameSortsRowsIntoRoundsAndScoresTheRightOnes()
     {
         StartGame();
