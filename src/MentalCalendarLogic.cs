@@ -233,9 +233,9 @@ public class MentalCalendarLogic : MonoBehaviour
                 if (isAbbInLongFormat)
                 {
                     // Labels always come from localization 0, whatever language is selected, so
-                    // they can be compared directly with the upper-case "ddd" strings from
-                    // DateTime in the results screen. They are cut to 3 or 2 characters to match
-                    // storedDatesDays.
+                    // they can be compared directly with the expected day names, taken from the
+                    // same table, in the results screen. They are cut to 3 or 2 characters to
+                    // match storedDatesDays.
                     daysButtons[dayButtonIndex].transform.GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = languageManager.dropDownLocalizations[0].LeftmostKey[i].Substring(0, 3);
                     sequencedDaysStrings[dayButtonIndex] = languageManager.dropDownLocalizations[0].LeftmostKey[i].Substring(0, 3);
                 }
@@ -425,16 +425,14 @@ public class MentalCalendarLogic : MonoBehaviour
 
             if(isAbbInLongFormat)
             {
-                // The expected answer uses the current culture's "ddd" name in upper case. It only
-                // matches the button labels when that culture's day names agree with localization
-                // 0.
-                storedDatesDays[i] = randomGeneratedDate.ToString("ddd").ToUpper();
+                // The expected answer is the date's day name from localization 0 (Sunday first, as
+                // DayOfWeek counts), cut as the button labels are, whatever the device's culture.
+                storedDatesDays[i] = languageManager.dropDownLocalizations[0].LeftmostKey[(int)randomGeneratedDate.DayOfWeek].Substring(0, 3);
             }
             else
             {
-                // The short form is the first two letters of the three-letter culture
-                // abbreviation. This mirrors Substring(0, 2) on the button labels.
-                storedDatesDays[i] = randomGeneratedDate.ToString("ddd").Substring(0,2).ToUpper();
+                // The short form is the first two letters, as Substring(0, 2) on the button labels.
+                storedDatesDays[i] = languageManager.dropDownLocalizations[0].LeftmostKey[(int)randomGeneratedDate.DayOfWeek].Substring(0, 2);
             }
 
         }
@@ -636,7 +634,7 @@ public class MentalCalendarLogic : MonoBehaviour
                     if (i <= 6)
                     {
                         // Key answers also read from localization 0, so they match click answers
-                        // and the "ddd" check in the results screen.
+                        // and the expected day names in the results screen.
                         finalLocation = (selectedZerothKey + i) % 7;
                     }
                     else

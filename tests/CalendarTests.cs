@@ -74,6 +74,23 @@ public class CalendarTests : GameTest
     }
 
     [Fact]
+    public void RightDaysScoreUnderACultureWithOtherDayNames()
+    {
+        UseCulture(c => c.DateTimeFormat.AbbreviatedDayNames = new[] { "So", "Mo", "Di", "Mi", "Do", "Fr", "Sa" });
+        OpenApp();
+        for (int letters = 3; letters >= 2; letters--)
+        {
+            Play("Calendar", $"choose AbbreviationDays {3 - letters}");
+            var day = DateTime.ParseExact(Dates[0], Formats[0], CultureInfo.InvariantCulture).DayOfWeek;
+            Run($"click Day{(int)day + 1}", "wait 2.1", "click Finish", "click Yes");
+            Assert.Equal(Week[(int)day][..letters], Shown("DateResult1/DayBox/Day"));
+            Assert.Equal("CalendarCorrect", Sprite("DateResult1"));
+            Run("click Achievements", "click Home");
+        }
+        NoErrors();
+    }
+
+    [Fact]
     public void LabelsAndKeysFollowTheLeftmostAndZerothKeys()
     {
         OpenApp();
