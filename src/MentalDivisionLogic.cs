@@ -4,6 +4,7 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 using NaughtyAttributes;
 using UnityEngine.EventSystems;
 using System.Text.RegularExpressions;
@@ -542,7 +543,7 @@ public class MentalDivisionLogic : MonoBehaviour
                                     // double.Parse throws if oldAnswer is not a valid number. Only
                                     // digits and a single '.' reach this point, because of the
                                     // regex above.
-                                    userGivenAnswers[selectedSum] = double.Parse(currentUserAnswer);
+                                    userGivenAnswers[selectedSum] = double.Parse(currentUserAnswer, CultureInfo.InvariantCulture);
 
                                     gotDecimal = 0;
 
@@ -559,7 +560,7 @@ public class MentalDivisionLogic : MonoBehaviour
                                     // The stored double drops a trailing '.', because 12. prints
                                     // as "12". A point typed just before this is carried by
                                     // tempSkipPoint or gotDecimal instead of this value.
-                                    oldAnswer = userGivenAnswers[selectedSum].ToString() + charInput;
+                                    oldAnswer = userGivenAnswers[selectedSum].ToString(CultureInfo.InvariantCulture) + charInput;
                                 }
                                 else
                                 {
@@ -826,7 +827,7 @@ public class MentalDivisionLogic : MonoBehaviour
 
         totalGivenSums[selectedSum].ansFields.text = input;
 
-        if (double.TryParse(input, out double ans))
+        if (double.TryParse(input, NumberStyles.Float, CultureInfo.InvariantCulture, out double ans))
         {
             userGivenAnswers[selectedSum] = ans;
         }

@@ -1,6 +1,7 @@
 // Mode 2: mental division (quotients to five decimals in 16 boxes) and direct division (exact
 // quotients of ten-digit dividends in 5 boxes), played through the start's scenes.
 using System;
+using System.Globalization;
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -19,7 +20,7 @@ public class DivisionTests : GameTest
     double Number(string name) => double.Parse(Shown(name));
 
     /// <summary>The shown question's quotient, rounded to five places as the rules ask.</summary>
-    string Quotient() => Math.Round(Number("Dividend") / Number("Divisor"), 5).ToString();
+    string Quotient() => Math.Round(Number("Dividend") / Number("Divisor"), 5).ToString(CultureInfo.InvariantCulture);
 
     string Boxes(string prefix, int count) => string.Concat(Enumerable.Range(0, count).Reverse().Select(i => Get<TMP_InputField>(prefix + i).text));
 
@@ -76,6 +77,23 @@ public class DivisionTests : GameTest
         }
         Run("click Yes");
         Assert.Contains(">9<", Get<TextMeshProUGUI>("Score").text);
+        NoErrors();
+    }
+
+    [Fact]
+    public void TypedPointIsTheDecimalPointUnderACommaCulture()
+    {
+        UseCulture(c => { c.NumberFormat.NumberDecimalSeparator = ","; c.NumberFormat.NumberGroupSeparator = "."; });
+        StartGame(0);
+        Run("type " + Quotient());
+        Assert.Equal(Math.Round(Number("Dividend") / Number("Divisor"), 5), Logic.userGivenAnswers[0]);
+
+        StartGame(0, 1);
+        Run("type 5.2", "wait 0.3", "key RightArrow", "wait 0.3", "key RightArrow", "wait 0.3", "key RightArrow", "type 1");
+        Assert.Equal("2.51", Boxes("Box", 16).Trim());
+        Assert.Equal(2.51, Logic.userGivenAnswers[0]);
+        Run("click Q2", "wait 0.1", "type 5", "wait 0.3", "key RightArrow", "type .", "wait 0.3", "key RightArrow", "type 2");
+        Assert.Equal(5.2, Logic.userGivenAnswers[1]);
         NoErrors();
     }
 
