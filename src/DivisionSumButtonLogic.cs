@@ -83,6 +83,7 @@ public class DivisionSumButtonLogic : MonoBehaviour
         randomGeneratedNumbers = new double[numberFields.Length];
         ansFields.text = "";
         sumNumText.text = sumNumber.ToString();
+        gameObject.GetComponent<Button>().onClick.RemoveListener(onSumButtonClick);
         gameObject.GetComponent<Button>().onClick.AddListener(onSumButtonClick);
     }
     #endregion
@@ -137,12 +138,14 @@ public class DivisionSumButtonLogic : MonoBehaviour
         else
         {
             long res = 0;
+            // Two n-digit factors are drawn until their product has 2n digits: a ten-digit
+            // dividend for five-digit divisors.
             do
             {
                 rndNum = (long)UnityEngine.Random.Range(MinimumDigitsForTwo, MaximumDigitsForTwo);
                 rndNum2 = (long)UnityEngine.Random.Range(MinimumDigitsForTwo, MaximumDigitsForTwo);
                 res = rndNum * rndNum2;
-            } while (res.ToString().Length != 10);
+            } while (res.ToString().Length != MaximumDigitsForTwo.ToString().Length * 2);
             randomGeneratedNumbers[0] = res;
             randomGeneratedNumbers[1] = rndNum;
         }

@@ -128,6 +128,7 @@ public class MentalDivisionLogic : MonoBehaviour
     private float lastKeyPressTime;
     private bool cycleComplete;
     private Toggle[] currentCheckboxes;
+    private bool checkBoxesReversed;
     public Button FinishButton;
     private int oldSum;
 
@@ -167,12 +168,13 @@ public class MentalDivisionLogic : MonoBehaviour
 
         currentCheckboxes = checkBoxes;
 
-        if (isAnsLeftToRight)
+        // currentCheckboxes refers to the same array as checkBoxes, so this reverses checkBoxes
+        // itself. It is reversed only when its order differs from the one the answer direction
+        // needs (reversed for left-to-right answers), so every game starts in the same order.
+        if (isAnsLeftToRight != checkBoxesReversed)
         {
-            // currentCheckboxes refers to the same array as checkBoxes, so this reverses
-            // checkBoxes itself. Each call with left-to-right answers flips the serialized order
-            // again.
             Array.Reverse(currentCheckboxes);
+            checkBoxesReversed = isAnsLeftToRight;
         }
 
         currentCheckBox = 0;
@@ -1037,11 +1039,12 @@ public class MentalDivisionLogic : MonoBehaviour
     /// <summary>
     /// Completion is judged by text length, not by value. With a correct answer of 2.5 ("2.5", 3
     /// characters), 12 (2 characters) is not complete and 123 is. Both sides use the current
-    /// culture's ToString.
+    /// culture's ToString. An answer of 0 is empty and never complete, even against a one-digit
+    /// correct answer.
     /// </summary>
     private void CheckForSumCompletion()
     {
-        if ((userGivenAnswers[selectedSum].ToString() ?? "").Length >= correctAnswers[selectedSum].ToString().Length)
+        if (userGivenAnswers[selectedSum] != 0 && (userGivenAnswers[selectedSum].ToString() ?? "").Length >= correctAnswers[selectedSum].ToString().Length)
         {
             totalGivenSums[selectedSum].SumStateImage.sprite = totalGivenSums[selectedSum].solvedQuesImage;
 
