@@ -740,7 +740,9 @@ public class MentalCalendarLogic : MonoBehaviour
 
             SetQuestionBoard();
             // The confirmation panel opens only when the last tile is selected and every answer is
-            // filled.
+            // filled. The answer given just before this move counts too, though Update has not yet
+            // seen it.
+            allAnsFilled = allAnsFilled || Array.IndexOf(userGivenAnswers, string.Empty) < 0;
             if (allAnsFilled && ((currentSelectedSum == maxSumCount - 1) && !uIPanelManager.isInConfirmation))
             {
                 uIPanelManager.setConfirmationPanel(allAnsFilled);
@@ -826,7 +828,7 @@ public class MentalCalendarLogic : MonoBehaviour
             tempSumGameObject.transform.GetChild(3).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = b;
 
             // An unanswered slot becomes "-", which never equals a day name, so it counts as wrong
-            // without being attempted. totalWrongCalendarAns is never incremented here.
+            // without being attempted.
             if (a == b)
             {
                 tempSumGameObject.GetComponent<Image>().sprite = correctAnsColour;
@@ -835,6 +837,7 @@ public class MentalCalendarLogic : MonoBehaviour
             else
             {
                 tempSumGameObject.GetComponent<Image>().sprite = wrongAnsColour;
+                totalWrongCalendarAns++;
             }
 
             if (userGivenAnswers[i] != "")

@@ -162,7 +162,6 @@ public class CalendarTests : GameTest
         OpenApp();
         Play("Calendar");
         AnswerAll(i => i % 2 == 0 && i < 129);
-        Run("wait 0.1", "key Return");
         Assert.Equal("Yes", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
         Assert.Contains("Submit your answers?", host.Show());
         Run("key Return");
@@ -200,7 +199,7 @@ public class CalendarTests : GameTest
         AnswerAll(i => i % 4 == 0);
         Assert.Equal("BigCalendarSolved", Sprite("BigDate200"));
         Assert.Equal(0.9923851f, Field<Scrollbar>(Logic, "scrollBar").value);
-        Run("wait 0.1", "key Return", "key Return");
+        Run("wait 0.1", "key Return");
 
         Assert.Null(host.Find("DateResult1"));
         Assert.Equal("200", Shown("BigDateResult200/NumberBox/Number"));
