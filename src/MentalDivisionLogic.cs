@@ -4,6 +4,7 @@ using UnityEngine;
 using TMPro;
 using UnityEngine.UI;
 using System;
+using System.Globalization;
 using NaughtyAttributes;
 using UnityEngine.EventSystems;
 using System.Text.RegularExpressions;
@@ -127,6 +128,7 @@ public class MentalDivisionLogic : MonoBehaviour
     private float lastKeyPressTime;
     private bool cycleComplete;
     private Toggle[] currentCheckboxes;
+    private bool checkBoxesReversed;
     public Button FinishButton;
     private int oldSum;
 
@@ -166,12 +168,13 @@ public class MentalDivisionLogic : MonoBehaviour
 
         currentCheckboxes = checkBoxes;
 
-        if (isAnsLeftToRight)
+        // currentCheckboxes refers to the same array as checkBoxes, so this reverses checkBoxes
+        // itself. It is reversed only when its order differs from the one the answer direction
+        // needs (reversed for left-to-right answers), so every game starts in the same order.
+        if (isAnsLeftToRight != checkBoxesReversed)
         {
-            // currentCheckboxes refers to the same array as checkBoxes, so this reverses
-            // checkBoxes itself. Each call with left-to-right answers flips the serialized order
-            // again.
             Array.Reverse(currentCheckboxes);
+            checkBoxesReversed = isAnsLeftToRight;
         }
 
         currentCheckBox = 0;
@@ -542,7 +545,7 @@ public class MentalDivisionLogic : MonoBehaviour
                                     // double.Parse throws if oldAnswer is not a valid number. Only
                                     // digits and a single '.' reach this point, because of the
                                     // regex above.
-                                    userGivenAnswers[selectedSum] = double.Parse(currentUserAnswer);
+                                    userGivenAnswers[selectedSum] = double.Parse(currentUserAnswer, CultureInfo.InvariantCulture);
 
                                     gotDecimal = 0;
 
@@ -559,7 +562,7 @@ public class MentalDivisionLogic : MonoBehaviour
                                     // The stored double drops a trailing '.', because 12. prints
                                     // as "12". A point typed just before this is carried by
                                     // tempSkipPoint or gotDecimal instead of this value.
-                                    oldAnswer = userGivenAnswers[selectedSum].ToString() + charInput;
+                                    oldAnswer = userGivenAnswers[selectedSum].ToString(CultureInfo.InvariantCulture) + charInput;
                                 }
                                 else
                                 {
@@ -826,7 +829,7 @@ public class MentalDivisionLogic : MonoBehaviour
 
         totalGivenSums[selectedSum].ansFields.text = input;
 
-        if (double.TryParse(input, out double ans))
+        if (double.TryParse(input, NumberStyles.Float, CultureInfo.InvariantCulture, out double ans))
         {
             userGivenAnswers[selectedSum] = ans;
         }
@@ -1036,11 +1039,12 @@ public class MentalDivisionLogic : MonoBehaviour
     /// <summary>
     /// Completion is judged by text length, not by value. With a correct answer of 2.5 ("2.5", 3
     /// characters), 12 (2 characters) is not complete and 123 is. Both sides use the current
-    /// culture's ToString.
+    /// culture's ToString. An answer of 0 is empty and never complete, even against a one-digit
+    /// correct answer.
     /// </summary>
     private void CheckForSumCompletion()
     {
-        if ((userGivenAnswers[selectedSum].ToString() ?? "").Length >= correctAnswers[selectedSum].ToString().Length)
+        if (userGivenAnswers[selectedSum] != 0 && (userGivenAnswers[selectedSum].ToString() ?? "").Length >= correctAnswers[selectedSum].ToString().Length)
         {
             totalGivenSums[selectedSum].SumStateImage.sprite = totalGivenSums[selectedSum].solvedQuesImage;
 

@@ -74,6 +74,23 @@ public class CalendarTests : GameTest
     }
 
     [Fact]
+    public void RightDaysScoreUnderACultureWithOtherDayNames()
+    {
+        UseCulture(c => c.DateTimeFormat.AbbreviatedDayNames = new[] { "So", "Mo", "Di", "Mi", "Do", "Fr", "Sa" });
+        OpenApp();
+        for (int letters = 3; letters >= 2; letters--)
+        {
+            Play("Calendar", $"choose AbbreviationDays {3 - letters}");
+            var day = DateTime.ParseExact(Dates[0], Formats[0], CultureInfo.InvariantCulture).DayOfWeek;
+            Run($"click Day{(int)day + 1}", "wait 2.1", "click Finish", "click Yes");
+            Assert.Equal(Week[(int)day][..letters], Shown("DateResult1/DayBox/Day"));
+            Assert.Equal("CalendarCorrect", Sprite("DateResult1"));
+            Run("click Achievements", "click Home");
+        }
+        NoErrors();
+    }
+
+    [Fact]
     public void LabelsAndKeysFollowTheLeftmostAndZerothKeys()
     {
         OpenApp();
@@ -145,7 +162,6 @@ public class CalendarTests : GameTest
         OpenApp();
         Play("Calendar");
         AnswerAll(i => i % 2 == 0 && i < 129);
-        Run("wait 0.1", "key Return");
         Assert.Equal("Yes", UnityEngine.EventSystems.EventSystem.current.currentSelectedGameObject.name);
         Assert.Contains("Submit your answers?", host.Show());
         Run("key Return");
@@ -183,7 +199,7 @@ public class CalendarTests : GameTest
         AnswerAll(i => i % 4 == 0);
         Assert.Equal("BigCalendarSolved", Sprite("BigDate200"));
         Assert.Equal(0.9923851f, Field<Scrollbar>(Logic, "scrollBar").value);
-        Run("wait 0.1", "key Return", "key Return");
+        Run("wait 0.1", "key Return");
 
         Assert.Null(host.Find("DateResult1"));
         Assert.Equal("200", Shown("BigDateResult200/NumberBox/Number"));
