@@ -3,7 +3,6 @@
 // that ends a game at its limit.
 using System;
 using System.Linq;
-using System.Threading;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -232,18 +231,10 @@ public class AdditionTests : GameTest
         Logic.maxTimerTime = 2;
         Run("click Start", "wait 4.1");
         var start = DateTime.Now;
-        while (DateTime.Now - start < TimeSpan.FromSeconds(1.3))
-        {
-            host.Frame();
-            Thread.Sleep(10);
-        }
+        FramesUntil(start.AddSeconds(1.3));
         Assert.Equal("00:01", Shown("GameTimer"));
         Assert.NotNull(host.Find("Box1"));
-        while (DateTime.Now - start < TimeSpan.FromSeconds(2.5))
-        {
-            host.Frame();
-            Thread.Sleep(10);
-        }
+        FramesUntil(start.AddSeconds(2.5));
         Assert.Null(host.Find("Box1"));
         Assert.Equal("Total time: 2.00", Shown("TotalTime"));
         Assert.Equal("2.00", Shown("UsedTimeValue"));

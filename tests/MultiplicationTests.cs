@@ -201,12 +201,7 @@ public class MultiplicationTests : GameTest
         Run("click Multiplication", "choose QuestionType 9");
         Logic.TimerSetForLargeSum[0] = 2;
         Run("click Start", "wait 4.1");
-        var start = System.DateTime.Now;
-        while (System.DateTime.Now - start < System.TimeSpan.FromSeconds(2.5))
-        {
-            host.Frame();
-            System.Threading.Thread.Sleep(10);
-        }
+        FramesUntil(System.DateTime.Now.AddSeconds(2.5));
         Assert.Null(host.Find("HeavyAnswer1"));
         Assert.Equal("2.00", Shown("UsedTimeValue"));
         NoErrors();
