@@ -77,7 +77,7 @@ public class MentalAdditionLogic : MonoBehaviour
     /// Counts the boxes still left to fill in the current right-to-left column group. It runs from
     /// highlightedColumn down to 1 and is reset to highlightedColumn when the group wraps.
     /// </summary>
-    int index;
+    int boxesLeftInGroup;
 
     int rightToLeftLoopCount = 0;
     int rightToLeftLoopingNum = 0;
@@ -218,7 +218,7 @@ public class MentalAdditionLogic : MonoBehaviour
         highlightedColumn = Int32.Parse(ColomnHighlight[PlayerPrefs.GetInt("0_HighlightedColumn")]);
         // Restarts the right-to-left group counter whenever the group size changes, so typing
         // begins with a full group.
-        index = highlightedColumn;
+        boxesLeftInGroup = highlightedColumn;
 
         isTimerEnable = PlayerPrefs.GetInt("0_TimerEnabled") == 0 ? true : false;
         // The pref is an index into ConsentrationTime, and that entry must be an integer string;
@@ -232,10 +232,10 @@ public class MentalAdditionLogic : MonoBehaviour
     /// Dropdown change callbacks. Each saves the selected index and immediately reapplies every
     /// setting.
     /// </summary>
-    public void _OnAnswerTypeChanged(int integer) { SetPlayerPrefs("0_AnswerType", integer); }
-    public void _OnColomnHighlightChanged(int integer) { SetPlayerPrefs("0_HighlightedColumn", integer); }
-    public void _OnTimerSettingChanged(int integer) { SetPlayerPrefs("0_TimerEnabled", integer); }
-    public void _OnConcentrationTimerChanged(int integer) { SetPlayerPrefs("0_ConcentrationTime", integer); }
+    public void _OnAnswerTypeChanged(int optionIndex) { SetPlayerPrefs("0_AnswerType", optionIndex); }
+    public void _OnColomnHighlightChanged(int optionIndex) { SetPlayerPrefs("0_HighlightedColumn", optionIndex); }
+    public void _OnTimerSettingChanged(int optionIndex) { SetPlayerPrefs("0_TimerEnabled", optionIndex); }
+    public void _OnConcentrationTimerChanged(int optionIndex) { SetPlayerPrefs("0_ConcentrationTime", optionIndex); }
 
     #endregion
 
@@ -286,8 +286,8 @@ public class MentalAdditionLogic : MonoBehaviour
         // The division is integer division, done before the conversion to double, so Math.Ceiling
         // has no effect. For example, with 11 boxes and a group size of 3: 11 / 3 = 3, plus 1
         // gives a loop count of 4. With a group size of 1 the count is 11.
-        double tempValue = (answerTextField.Length / highlightedColumn);
-        rightToLeftLoopCount = (highlightedColumn != 1) ? ((int)Math.Ceiling(tempValue)) + 1 : ((int)Math.Ceiling(tempValue)); ;
+        double fullGroupCount = (answerTextField.Length / highlightedColumn);
+        rightToLeftLoopCount = (highlightedColumn != 1) ? ((int)Math.Ceiling(fullGroupCount)) + 1 : ((int)Math.Ceiling(fullGroupCount)); ;
         rightToLeftLoopingNum = 0;
     }
     /// <summary>
@@ -316,13 +316,13 @@ public class MentalAdditionLogic : MonoBehaviour
     /// unfilled box for the current direction, and refills the boxes with that question's stored
     /// digits.
     /// </summary>
-    public void SetAnswerSumBoxOnClick(long[] storedInt, int sumNumber, TextMeshProUGUI ansField)
+    public void SetAnswerSumBoxOnClick(long[] storedNumbers, int sumNumber, TextMeshProUGUI ansField)
     {
         for (int i = 0; i < numberPlacesText.Length; i++)
         {
             // The mspace tag gives every digit the same width, so the operand digits line up in
             // columns above the answer boxes.
-            numberPlacesText[i].text = "<mspace=0.1em>" + storedInt[i].ToString();
+            numberPlacesText[i].text = "<mspace=0.1em>" + storedNumbers[i].ToString();
         }
 
         for (int i = 0; i < totalGivenSums.Length; i++)
@@ -383,10 +383,9 @@ public class MentalAdditionLogic : MonoBehaviour
             // it stays at 0.
             for (int i = 0; i < totalAns[selectedSum].singleDigitFromAnsAdd.Length; i++)
             {
-                int j = i;
                 if (totalAns[selectedSum].singleDigitFromAnsAdd[i] == "")
                 {
-                    currectSelectedAnsField = j;
+                    currectSelectedAnsField = i;
                     break;
                 }
                 else
@@ -404,14 +403,13 @@ public class MentalAdditionLogic : MonoBehaviour
             // = 5. The shorter leftmost group starts at box 0.
             for (int i = totalAns[selectedSum].singleDigitFromAnsAdd.Length - 1; i >= 0; i--)
             {
-                int j = i;
                 if (totalAns[selectedSum].singleDigitFromAnsAdd[totalAns[selectedSum].singleDigitFromAnsAdd.Length - 1] == "")
                 {
                     currectSelectedAnsField = (isAnsLeftToRight) ? 0 : (answerTextField.Length - highlightedColumn);
                 }
                 else if (totalAns[selectedSum].singleDigitFromAnsAdd[i] == "")
                 {
-                    currectSelectedAnsField = Math.Max(0, j - (highlightedColumn - 1));
+                    currectSelectedAnsField = Math.Max(0, i - (highlightedColumn - 1));
                     break;
                 }
                 else
@@ -421,8 +419,8 @@ public class MentalAdditionLogic : MonoBehaviour
             }
         }
 
-        double tempValue = (answerTextField.Length / highlightedColumn);
-        rightToLeftLoopCount = (highlightedColumn != 1) ? ((int)Math.Ceiling(tempValue)) + 1 : ((int)Math.Ceiling(tempValue)); ;
+        double fullGroupCount = (answerTextField.Length / highlightedColumn);
+        rightToLeftLoopCount = (highlightedColumn != 1) ? ((int)Math.Ceiling(fullGroupCount)) + 1 : ((int)Math.Ceiling(fullGroupCount)); ;
         rightToLeftLoopingNum = 0;
 
         // Selection is moved to an invisible button and then back to the box on a later frame.
@@ -510,7 +508,7 @@ public class MentalAdditionLogic : MonoBehaviour
         // In right-to-left mode with groups, typing moves rightwards inside a group, and after the
         // last box of the group the cursor jumps to the first box of the group to its left. For
         // example, with a group size of 3 and starting at box 8, the groups are filled in the
-        // order 8-10, 5-7, 2-4, then 0-1. The special offsets and index values below handle the
+        // order 8-10, 5-7, 2-4, then 0-1. The special offsets and boxesLeftInGroup values below handle the
         // shorter leftmost group for each group size.
         if (input != "")
         {
@@ -526,16 +524,16 @@ public class MentalAdditionLogic : MonoBehaviour
                 }
                 else
                 {
-                    if (index >= 0)
+                    if (boxesLeftInGroup >= 0)
                     {
-                        if (index > 1)
+                        if (boxesLeftInGroup > 1)
                         {
                             currectSelectedAnsField++;
-                            index--;
+                            boxesLeftInGroup--;
                         }
-                        else if (index == 1)
+                        else if (boxesLeftInGroup == 1)
                         {
-                            index = highlightedColumn;
+                            boxesLeftInGroup = highlightedColumn;
                             if (highlightedColumn == 2)
                             {
                                 if (currectSelectedAnsField != 2)
@@ -545,7 +543,7 @@ public class MentalAdditionLogic : MonoBehaviour
                                 else
                                 {
                                     currectSelectedAnsField = currectSelectedAnsField - 2;
-                                    index = 1;
+                                    boxesLeftInGroup = 1;
                                 }
                             }
                             else if (highlightedColumn == 3)
@@ -557,7 +555,7 @@ public class MentalAdditionLogic : MonoBehaviour
                                 else
                                 {
                                     currectSelectedAnsField = currectSelectedAnsField - 4;
-                                    index = 2;
+                                    boxesLeftInGroup = 2;
                                 }
                             }
                             else if (highlightedColumn == 4)
@@ -569,7 +567,7 @@ public class MentalAdditionLogic : MonoBehaviour
                                 else
                                 {
                                     currectSelectedAnsField = currectSelectedAnsField - 6;
-                                    index = 3;
+                                    boxesLeftInGroup = 3;
                                 }
                             }
                             else if (highlightedColumn == 5)
@@ -581,7 +579,7 @@ public class MentalAdditionLogic : MonoBehaviour
                                 else
                                 {
                                     currectSelectedAnsField = currectSelectedAnsField - 5;
-                                    index = 1;
+                                    boxesLeftInGroup = 1;
                                 }
                             }
                         }
@@ -1366,17 +1364,17 @@ public class MentalAdditionLogic : MonoBehaviour
 
             if (Input.GetKeyDown(KeyCode.RightArrow))
             {
-                // index is updated only while a move to the right is still possible, so the group
+                // boxesLeftInGroup is updated only while a move to the right is still possible, so the group
                 // counter does not drift at the right edge.
                 if (currectSelectedAnsField < 10)
                 {
-                    if (index > 1)
+                    if (boxesLeftInGroup > 1)
                     {
-                        index--;
+                        boxesLeftInGroup--;
                     }
                     else
                     {
-                        index = highlightedColumn;
+                        boxesLeftInGroup = highlightedColumn;
                     }
                 }
                 currectSelectedAnsField++;
@@ -1399,17 +1397,17 @@ public class MentalAdditionLogic : MonoBehaviour
             #region LeftArrow
             if (Input.GetKeyDown(KeyCode.LeftArrow))
             {
-                // Mirror of the right-arrow rule: index is updated only when there is a box to the
+                // Mirror of the right-arrow rule: boxesLeftInGroup is updated only when there is a box to the
                 // left.
                 if (currectSelectedAnsField > 0)
                 {
-                    if (index < highlightedColumn)
+                    if (boxesLeftInGroup < highlightedColumn)
                     {
-                        index++;
+                        boxesLeftInGroup++;
                     }
                     else
                     {
-                        index = 1;
+                        boxesLeftInGroup = 1;
                     }
                 }
                 currectSelectedAnsField--;
@@ -1482,17 +1480,17 @@ public class MentalAdditionLogic : MonoBehaviour
 
                     if (selectedSum >= maxLoc)
                     {
-                        index = highlightedColumn;
+                        boxesLeftInGroup = highlightedColumn;
                         selectedSum++;
                         totalGivenSums[selectedSum].GetComponent<Button>().onClick.Invoke();
                     }
 
                     else
                     {
-                        index = highlightedColumn;
-                        int num = selectedSum;
+                        boxesLeftInGroup = highlightedColumn;
+                        int startSum = selectedSum;
 
-                        for (var i = num + 1; i < totalGivenSums.Length; i++)
+                        for (var i = startSum + 1; i < totalGivenSums.Length; i++)
                         {
                             if (!completedQuestions.Contains(i))
                             {
@@ -1507,7 +1505,7 @@ public class MentalAdditionLogic : MonoBehaviour
                                 // When the furthest question is already complete but others are
                                 // not, the search continues forward from the current question and
                                 // then wraps around from question 0.
-                                for (int k = num + 1; k < totalGivenSums.Length; k++)
+                                for (int k = startSum + 1; k < totalGivenSums.Length; k++)
                                 {
                                     if (!completedQuestions.Contains(k))
                                     {
