@@ -154,8 +154,7 @@ public class DivisionSumButtonLogic : MonoBehaviour
 
         if (mentalDivisionLogic.isDirectDivMode == true)
         {
-            double res = (randomGeneratedNumbers[0] / randomGeneratedNumbers[1]);
-            answer = res;
+            answer = randomGeneratedNumbers[0] / randomGeneratedNumbers[1];
         }
         else
         {

@@ -117,7 +117,7 @@ public class MentalDivisionLogic : MonoBehaviour
     public TMP_InputField[] currentInputs;
     [Space (20)]
     public int currentInputField;
-    private int maxInputFields;
+    private int maxInputFieldIndex;
 
     public string currentUserAnswer;
     private int prevSelectedSum;
@@ -258,7 +258,7 @@ public class MentalDivisionLogic : MonoBehaviour
     {
         currentInputs = (isDirectDivMode == true) ? texts2 : texts;
 
-        maxInputFields = (isDirectDivMode == true) ? 4 : 15;
+        maxInputFieldIndex = (isDirectDivMode == true) ? 4 : 15;
 
         currentUserAnswer = userGivenAnswers[selectedSum].ToString() ?? "";
 
@@ -475,9 +475,9 @@ public class MentalDivisionLogic : MonoBehaviour
                 charInput = charInput[lastIndex].ToString() ?? "";
                 // A '.' is accepted only while the answer has no point yet and not in direct mode.
                 // Direct mode takes whole numbers only.
-                string joinRegex = (StichInputFields().Contains(".") || isDirectDivMode == true) ? "^[0-9]*$" : @"^[0-9.]*$";
+                string allowedCharsPattern = (StichInputFields().Contains(".") || isDirectDivMode == true) ? "^[0-9]*$" : @"^[0-9.]*$";
 
-                if (Regex.IsMatch(charInput, joinRegex))
+                if (Regex.IsMatch(charInput, allowedCharsPattern))
                 {
                     StopTypingIfLast();
 
@@ -593,7 +593,7 @@ public class MentalDivisionLogic : MonoBehaviour
                             }
 
                             // The caret moves one box left after a shifting entry. It is clamped
-                            // to 0..maxInputFields.
+                            // to 0..maxInputFieldIndex.
                             currentInputField += 1;
                             ClampInputFieldValue();
 
@@ -816,7 +816,7 @@ public class MentalDivisionLogic : MonoBehaviour
 
     private void ClampInputFieldValue()
     {
-        currentInputField = Mathf.Clamp(currentInputField, 0, maxInputFields);
+        currentInputField = Mathf.Clamp(currentInputField, 0, maxInputFieldIndex);
     }
 
     /// <summary>
@@ -891,31 +891,31 @@ public class MentalDivisionLogic : MonoBehaviour
                 return;
             }
 
-            // sortedInputs refers to the same array as currentInputs, so this reverses
+            // reversedInputs refers to the same array as currentInputs, so this reverses
             // currentInputs in place. The second Array.Reverse on mergedInputs below turns it
             // back, so the two reversals must stay paired.
-            TMP_InputField[] sortedInputs = currentInputs;
-            Array.Reverse(sortedInputs);
+            TMP_InputField[] reversedInputs = currentInputs;
+            Array.Reverse(reversedInputs);
 
             bool gotDecimal = false;
             int decimalCount = 0;
             string pushString = "";
 
-            foreach (TMP_InputField input1 in sortedInputs)
+            foreach (TMP_InputField inputBox in reversedInputs)
             {
-                if (input1.text == ".")
+                if (inputBox.text == ".")
                 {
                     gotDecimal = true;
                 }
 
-                if (string.IsNullOrEmpty(input1.text) == false)
+                if (string.IsNullOrEmpty(inputBox.text) == false)
                 {
                     if (gotDecimal)
                     {
                         decimalCount += 1;
                     }
 
-                    pushString += input1.text;
+                    pushString += inputBox.text;
 
                     // This stops collecting once the point and the digits counted after it are
                     // gathered. The boxes are cleared here and refilled from pushString below.
@@ -1067,48 +1067,48 @@ public class MentalDivisionLogic : MonoBehaviour
     /// <summary>
     /// This returns (selectedSum + 1) mod 10. Any value outside 0..9 gives 0.
     /// </summary>
-    private int GetNearestSum()
+    private int GetNextSum()
     {
-        int selSumStore = 0;
+        int nextSum = 0;
 
         switch (selectedSum)
         {
             case 0:
-                selSumStore = 1;
+                nextSum = 1;
                 break;
             case 1:
-                selSumStore = 2;
+                nextSum = 2;
                 break;
             case 2:
-                selSumStore = 3;
+                nextSum = 3;
                 break;
             case 3:
-                selSumStore = 4;
+                nextSum = 4;
                 break;
             case 4:
-                selSumStore = 5;
+                nextSum = 5;
                 break;
             case 5:
-                selSumStore = 6;
+                nextSum = 6;
                 break;
             case 6:
-                selSumStore = 7;
+                nextSum = 7;
                 break;
             case 7:
-                selSumStore = 8;
+                nextSum = 8;
                 break;
             case 8:
-                selSumStore = 9;
+                nextSum = 9;
                 break;
             case 9:
-                selSumStore = 0;
+                nextSum = 0;
                 break;
             default:
                 break;
 
         }
 
-        return selSumStore;
+        return nextSum;
     }
 
     /// <summary>
@@ -1117,7 +1117,7 @@ public class MentalDivisionLogic : MonoBehaviour
     /// </summary>
     private void SkipLogic()
     {
-        selectedSum = GetNearestSum();
+        selectedSum = GetNextSum();
 
         if (completedQuestionsMain.Contains(selectedSum))
         {
@@ -1296,8 +1296,8 @@ public class MentalDivisionLogic : MonoBehaviour
         // The question type digit is the 6th character (index 5) of the localized option label. A
         // shorter label throws. A non-digit gives char.GetNumericValue -1, so typeOfQuestion
         // becomes -1.
-        char parser = languageManager.dropDownLocalizations[languageManager.SelectedLanguage].QuestionType[PlayerPrefs.GetInt("2_QuestionType")].ToString()[5];
-        typeOfQuestion = (int)char.GetNumericValue(parser);
+        char questionTypeDigit = languageManager.dropDownLocalizations[languageManager.SelectedLanguage].QuestionType[PlayerPrefs.GetInt("2_QuestionType")].ToString()[5];
+        typeOfQuestion = (int)char.GetNumericValue(questionTypeDigit);
         isTimerEnable = PlayerPrefs.GetInt("2_TimerEnabled") == 0 ? true : false;
 
 
@@ -1308,18 +1308,18 @@ public class MentalDivisionLogic : MonoBehaviour
     }
 
 
-    public void _OnAnswerTypeChanged(int integer)
+    public void _OnAnswerTypeChanged(int optionIndex)
     {
         LogFunctionName("7");
 
-        SetPlayerPrefs("2_AnswerType", integer);
+        SetPlayerPrefs("2_AnswerType", optionIndex);
     }
 
-    public void _OnQuestionTypeChanged(int integer)
+    public void _OnQuestionTypeChanged(int optionIndex)
     {
         LogFunctionName("8");
 
-        SetPlayerPrefs("2_QuestionType", integer);
+        SetPlayerPrefs("2_QuestionType", optionIndex);
 
         // The last question-type option selects direct division mode, with whole-number answers in
         // 5 boxes. Every other option uses the 16-box decimal layout.
@@ -1333,18 +1333,18 @@ public class MentalDivisionLogic : MonoBehaviour
         }
     }
 
-    public void _OnTimerSettingChanged(int integer)
+    public void _OnTimerSettingChanged(int optionIndex)
     {
         LogFunctionName("9");
 
-        SetPlayerPrefs("2_TimerEnabled", integer);
+        SetPlayerPrefs("2_TimerEnabled", optionIndex);
     }
 
-    public void _OnConcentrationTimerChanged(int integer)
+    public void _OnConcentrationTimerChanged(int optionIndex)
     {
         LogFunctionName("10");
 
-        SetPlayerPrefs("2_ConcentrationTime", integer);
+        SetPlayerPrefs("2_ConcentrationTime", optionIndex);
     }
     //==========================================================================================
 
@@ -1440,15 +1440,15 @@ public class MentalDivisionLogic : MonoBehaviour
     }
 
     /// <summary>
-    /// sumNumber is 1-based. storedInt must have at least numberPlacesText.Length entries.
+    /// sumNumber is 1-based. storedNumbers must have at least numberPlacesText.Length entries.
     /// </summary>
-    public void SetAnswerSumBoxOnClick(double[] storedInt, int sumNumber, TextMeshProUGUI ansField)
+    public void SetAnswerSumBoxOnClick(double[] storedNumbers, int sumNumber, TextMeshProUGUI ansField)
     {
         LogFunctionName("13");
 
         for (int i = 0; i < numberPlacesText.Length; i++)
         {
-            numberPlacesText[i].text = "<mspace=0.1em>" + storedInt[i].ToString();
+            numberPlacesText[i].text = "<mspace=0.1em>" + storedNumbers[i].ToString();
         }
 
         for (int i = 0; i < totalGivenSums.Length; i++)
@@ -1549,7 +1549,7 @@ public class MentalDivisionLogic : MonoBehaviour
     }
 
 
-    #region NEW_CODING_FORMAT_(Waiting_for_approval)_20/9/23
+    #region Input Logic
     /// <summary>
     /// After a Backspace or Delete, number-driven caret moves are held off for 0.25 s.
     /// </summary>
@@ -1615,7 +1615,7 @@ public class MentalDivisionLogic : MonoBehaviour
         }
     }
 
-    private bool lastInput;
+    private bool atLengthLimit;
     int maxInput;
     bool reachedEnd;
     /// <summary>
@@ -1626,16 +1626,16 @@ public class MentalDivisionLogic : MonoBehaviour
     {
         string currentAnswer = userGivenAnswers[selectedSum]+"";
 
-        bool setAll0 = false;
+        bool answerIsZero = false;
 
         if (currentAnswer == 0+"")
         {
-            setAll0 = true;
+            answerIsZero = true;
         }
 
         for (int i = 0; i < currentInputs.Length; i++)
         {
-            if (setAll0)
+            if (answerIsZero)
             {
                 currentInputs[i].text = "";
             }
@@ -1670,7 +1670,7 @@ public class MentalDivisionLogic : MonoBehaviour
             reachedEnd = true;
         }
 
-        lastInput = false;
+        atLengthLimit = false;
 
         if (isAnsLeftToRight && isDirectDivMode)
         {
@@ -1700,7 +1700,7 @@ public class MentalDivisionLogic : MonoBehaviour
 
             // This only takes a single digit per frame. Several keys in one frame fail to parse as
             // one digit and are dropped.
-            if(int.TryParse(input, out int num))
+            if(int.TryParse(input, out _))
             {
                 currentInputs[currentPos].text = input[0]+"";
 
@@ -1747,17 +1747,15 @@ public class MentalDivisionLogic : MonoBehaviour
 
             maxInput = (isDirectDivMode == true) ? 6 : 17;
 
-            if (int.TryParse(charInput, out int val))
+            if (int.TryParse(charInput, out _))
             {
                 string currentInput = answerTextField.text;
-
-                string setMerged = "";
 
                 // With the field full and the caret at the end, the last two characters are
                 // replaced by the new digit, so the limit is not passed.
                 if (answerTextField.text.Length >= maxInput && answerTextField.caretPosition >= maxInput && answerTextField.text.Length == answerTextField.caretPosition)
                 {
-                    lastInput = true;
+                    atLengthLimit = true;
 
                     string currText = answerTextField.text;
 
@@ -1775,8 +1773,7 @@ public class MentalDivisionLogic : MonoBehaviour
                 }
                 else if (answerTextField.text.Length > answerTextField.caretPosition && answerTextField.caretPosition - 2 >= 0 && answerTextField.caretPosition < answerTextField.text.Length)
                 {
-                    setMerged = currentInput.Remove(answerTextField.caretPosition - 2, 1);
-                    answerTextField.text = setMerged;
+                    answerTextField.text = currentInput.Remove(answerTextField.caretPosition - 2, 1);
                 }
             }
 
@@ -1807,13 +1804,13 @@ public class MentalDivisionLogic : MonoBehaviour
             }
 
             //================
-            int lastValue = answerTextField.text.Length - answerTextField.caretPosition;
+            int caretBoxIndex = answerTextField.text.Length - answerTextField.caretPosition;
 
             if (isDirectDivMode == false)
             {
                 for (int i = 0; i < highlightImages.Length; i++)
                 {
-                    if (i == (lastValue))
+                    if (i == (caretBoxIndex))
                     {
                         highlightImages[i].SetActive(true);
                     }
@@ -1827,7 +1824,7 @@ public class MentalDivisionLogic : MonoBehaviour
             {
                 for (int i = 0; i < highlightImages2.Length; i++)
                 {
-                    if (i == (lastValue))
+                    if (i == (caretBoxIndex))
                     {
                         highlightImages2[i].SetActive(true);
                     }
@@ -1838,10 +1835,10 @@ public class MentalDivisionLogic : MonoBehaviour
                 }
             }
             //================
-            int lastTextLength = answerTextField.text.Length - 1;
+            int textIndex = answerTextField.text.Length - 1;
 
             // This mirrors the field into the boxes, with the last character in box 0. The index i
-            // < Length check keeps the loop from reading past the text when lastTextLength stops
+            // < Length check keeps the loop from reading past the text when textIndex stops
             // at 0.
             if (isDirectDivMode == false)
             {
@@ -1850,16 +1847,16 @@ public class MentalDivisionLogic : MonoBehaviour
                     // Check if there is a character at this index, and attach it; otherwise, set it to an empty string
                     if (i < answerTextField.text.Length)
                     {
-                        texts[i].text = answerTextField.text[lastTextLength].ToString();
+                        texts[i].text = answerTextField.text[textIndex].ToString();
                     }
                     else
                     {
                         texts[i].text = "";
                     }
 
-                    if (lastTextLength > 0)
+                    if (textIndex > 0)
                     {
-                        lastTextLength--;
+                        textIndex--;
                     }
                 }
             }
@@ -1870,16 +1867,16 @@ public class MentalDivisionLogic : MonoBehaviour
                     // Check if there is a character at this index, and attach it; otherwise, set it to an empty string
                     if (i < answerTextField.text.Length)
                     {
-                        texts2[i].text = answerTextField.text[lastTextLength].ToString();
+                        texts2[i].text = answerTextField.text[textIndex].ToString();
                     }
                     else
                     {
                         texts2[i].text = "";
                     }
 
-                    if (lastTextLength > 0)
+                    if (textIndex > 0)
                     {
-                        lastTextLength--;
+                        textIndex--;
                     }
                 }
             }
@@ -1893,7 +1890,7 @@ public class MentalDivisionLogic : MonoBehaviour
             {
                 if (answerTextField.caretPosition > 0)
                 {
-                    if (lastInput)
+                    if (atLengthLimit)
                     {
                         answerTextField.caretPosition = (answerTextField.text.Length - 1);
                     }

@@ -40,7 +40,7 @@ public class ShowDivisionResult : MonoBehaviour
         correctAnsField.text = mentalDivisionLogic.correctAnswers[ResulNumber - 1].ToString();
         userAnsField.text = mentalDivisionLogic.userGivenAnswers[ResulNumber - 1].ToString();
 
-        if (userAnsField.text.ToString() == correctAnsField.text.ToString())
+        if (userAnsField.text == correctAnsField.text)
         {
             gameObject.GetComponent<Animator>().SetTrigger("CorrectAns");
             userAnsField.color = new Color(0.337f, 0.765f, 0.549f, 1f);
