@@ -421,20 +421,20 @@ public class MentalMultiplicationLogic : MonoBehaviour
     void SetModeSettings()
     {
         isAnsLeftToRight = (PlayerPrefs.GetInt("1_AnswerType") == 0) ? true : false;
-        string tempQuestionType;
+        string questionSizeText;
         // Entries from index 7 onward start with a two-digit number, earlier ones with one digit;
         // the leading digits are parsed as the problem size, so "12..." at index 7 or later yields
         // 12. This relies on the order of QuestionTypes.
         if (PlayerPrefs.GetInt("1_QuestionType") < 7)
         {
-            tempQuestionType = QuestionTypes[PlayerPrefs.GetInt("1_QuestionType")].Substring(0, 1);
+            questionSizeText = QuestionTypes[PlayerPrefs.GetInt("1_QuestionType")].Substring(0, 1);
         }
         else
         {
-            tempQuestionType = QuestionTypes[PlayerPrefs.GetInt("1_QuestionType")].Substring(0, 2);
+            questionSizeText = QuestionTypes[PlayerPrefs.GetInt("1_QuestionType")].Substring(0, 2);
         }
         
-        typeOfQuestion = int.Parse(tempQuestionType);
+        typeOfQuestion = int.Parse(questionSizeText);
 
         // Sizes above 14 (the heavy cases handled are 15 and 20) switch to the single-problem
         // layout.
@@ -473,13 +473,13 @@ public class MentalMultiplicationLogic : MonoBehaviour
     }
 
     //Following are called by Checkbox
-    public void _OnAnswerTypeChanged(int integer)
+    public void _OnAnswerTypeChanged(int optionIndex)
     {
-        SetPlayerPrefs("1_AnswerType", integer);
+        SetPlayerPrefs("1_AnswerType", optionIndex);
     }
-    public void _OnQuestionTypeChanged(int integer)
+    public void _OnQuestionTypeChanged(int optionIndex)
     {
-        SetPlayerPrefs("1_QuestionType", integer);
+        SetPlayerPrefs("1_QuestionType", optionIndex);
         // isHeavyGame was just refreshed by SetPlayerPrefs above; heavy problems only offer the
         // vertical format, so the horizontal box is hidden and vertical is forced on.
         if (isHeavyGame)
@@ -495,13 +495,13 @@ public class MentalMultiplicationLogic : MonoBehaviour
         }
         
     }
-    public void _OnTimerSettingChanged(int integer)
+    public void _OnTimerSettingChanged(int optionIndex)
     {
-        SetPlayerPrefs("1_TimerEnabled", integer);
+        SetPlayerPrefs("1_TimerEnabled", optionIndex);
     }
-    public void _OnConcentrationTimerChanged(int integer)
+    public void _OnConcentrationTimerChanged(int optionIndex)
     {
-        SetPlayerPrefs("1_ConcentrationTime", integer);
+        SetPlayerPrefs("1_ConcentrationTime", optionIndex);
     }
     public void _OnVerticalQuestionFormatChanged(bool state)
     {
@@ -786,7 +786,7 @@ public class MentalMultiplicationLogic : MonoBehaviour
             
         }
     }
-    public void SetAnswerSumBoxOnClick(ulong[] storedInt, int sumNumber, TextMeshProUGUI ansField)
+    public void SetAnswerSumBoxOnClick(ulong[] storedNumbers, int sumNumber, TextMeshProUGUI ansField)
     {
         // sumNumber is one-based; selectedSum indexes the arrays from zero.
         selectedSum = sumNumber - 1;
@@ -794,11 +794,11 @@ public class MentalMultiplicationLogic : MonoBehaviour
         {
             if (formatOfQuestion == 1)
             {
-                H_NumberPlacesText[i].text = "<mspace=0.1em>" + storedInt[i];
+                H_NumberPlacesText[i].text = "<mspace=0.1em>" + storedNumbers[i];
             }
             else
             {
-                V_NumberPlacesText[i].text = "<mspace=0.1em>" + storedInt[i];
+                V_NumberPlacesText[i].text = "<mspace=0.1em>" + storedNumbers[i];
             }
         }
         for (int i = 0; i < H_HighLightBoxes.Length; i++)
@@ -857,19 +857,19 @@ public class MentalMultiplicationLogic : MonoBehaviour
         {
             if (i != selectedSum && totalGivenSums[i].isSumSeened)
             {
-                string tempString = Regex.Replace(totalGivenSums[i].ansFields.text, @"<mspace=0.1em>", "");
+                string shownAnswer = Regex.Replace(totalGivenSums[i].ansFields.text, @"<mspace=0.1em>", "");
 
-                int tempInt = 0;
+                int filledBoxCount = 0;
 
-                for(int j = 0; j < tempString.Length; j++)
+                for(int j = 0; j < shownAnswer.Length; j++)
                 {
-                    if(tempString[j] != ' ')
+                    if(shownAnswer[j] != ' ')
                     {
-                        tempInt++;
+                        filledBoxCount++;
                     }
                 }
 
-                if (tempInt >= correctAnswers[i].ToString().Length)
+                if (filledBoxCount >= correctAnswers[i].ToString().Length)
                 {
                     totalGivenSums[i].SumStateImage.transform.localScale = new Vector3(1f, 1f, 1f);
                 }
@@ -889,15 +889,14 @@ public class MentalMultiplicationLogic : MonoBehaviour
         }
         // Moves the cursor to the first empty box in answer direction; if every box is filled it
         // falls back to the starting box of that direction.
-        int tempSpaceInt = typeOfQuestion + typeOfQuestion;
+        int answerBoxCount = typeOfQuestion + typeOfQuestion;
         if (isAnsLeftToRight)
         {
-            for (int i = 0; i < tempSpaceInt; i++)
+            for (int i = 0; i < answerBoxCount; i++)
             {
-                int j = i;
                 if (totalAns[selectedSum].singleDigitFromAnsMul[i] == "")
                 {
-                    currectSelectedAnsField = j;
+                    currectSelectedAnsField = i;
                     break;
                 }
                 else
@@ -908,12 +907,11 @@ public class MentalMultiplicationLogic : MonoBehaviour
         }
         else
         {
-            for (int i = tempSpaceInt - 1; i >= 0; i--)
+            for (int i = answerBoxCount - 1; i >= 0; i--)
             {
-                int j = i;
                 if (totalAns[selectedSum].singleDigitFromAnsMul[i] == "")
                 {
-                    currectSelectedAnsField = j;
+                    currectSelectedAnsField = i;
                     break;
                 }
                 else
@@ -1030,20 +1028,20 @@ public class MentalMultiplicationLogic : MonoBehaviour
             }
         }
 
-        StringBuilder tempStringBuilder = new StringBuilder();
+        StringBuilder answerDigits = new StringBuilder();
 
         for (int i = 0; i < (typeOfQuestion + typeOfQuestion); i++)
         {
-            tempStringBuilder.Append(totalAns[selectedSum].singleDigitFromAnsMul[i]);
+            answerDigits.Append(totalAns[selectedSum].singleDigitFromAnsMul[i]);
         }
         // Only a typed digit parses and advances the cursor; clearing a box leaves
         // userGivenAnswers unchanged here and keeps the cursor in place. The concatenation skips
         // empty boxes, so a gap shortens the number.
         if (input != "")
         {
-            BigInteger tempAns = BigInteger.Parse(tempStringBuilder.ToString());
-            userGivenAnswers[selectedSum] = tempAns;
-            int tempLength = tempAns.ToString().Length;
+            BigInteger typedAnswer = BigInteger.Parse(answerDigits.ToString());
+            userGivenAnswers[selectedSum] = typedAnswer;
+            int tempLength = typedAnswer.ToString().Length;
             if ((tempLength >= correctAnswers[selectedSum].ToString().Length) && totalGivenSums[0].canChangeColour && !completedQuestions.Contains(selectedSum))
             {
                 completedQuestions.Add(selectedSum);
@@ -1096,21 +1094,21 @@ public class MentalMultiplicationLogic : MonoBehaviour
         // The toggle's index is read from a "(n)" suffix in its object name; a name without one
         // gives -1, which is out of range after subtraction and skips the highlight.
         Match match = Regex.Match(checkbox.gameObject.name, @"\((\d+)\)");
-        int n = match.Success ? int.Parse(match.Groups[1].Value) : -1;
+        int checkboxNumber = match.Success ? int.Parse(match.Groups[1].Value) : -1;
         // Highlights are indexed from the opposite end; with 10 highlights, checkbox "(3)" maps to
         // highlight 7.
-        int tempValue = H_HighLightBoxes.Length - n;
+        int highlightIndex = H_HighLightBoxes.Length - checkboxNumber;
 
-        if (tempValue >=0 && tempValue < H_HighLightBoxes.Length)
+        if (highlightIndex >=0 && highlightIndex < H_HighLightBoxes.Length)
         {
-            H_HighLightBoxes[tempValue].GetComponent<Image>().enabled = !H_HighLightBoxes[tempValue].GetComponent<Image>().enabled;
-            if (H_HighLightBoxes[tempValue].GetComponent<Image>().enabled == true)
+            H_HighLightBoxes[highlightIndex].GetComponent<Image>().enabled = !H_HighLightBoxes[highlightIndex].GetComponent<Image>().enabled;
+            if (H_HighLightBoxes[highlightIndex].GetComponent<Image>().enabled == true)
             {
-                H_HighLightBoxes[tempValue].transform.GetChild(0).gameObject.SetActive(true);
+                H_HighLightBoxes[highlightIndex].transform.GetChild(0).gameObject.SetActive(true);
             }
             else
             {
-                H_HighLightBoxes[tempValue].transform.GetChild(0).gameObject.SetActive(false);
+                H_HighLightBoxes[highlightIndex].transform.GetChild(0).gameObject.SetActive(false);
             }
         }
 
@@ -1136,10 +1134,10 @@ public class MentalMultiplicationLogic : MonoBehaviour
         // Multiplies the heavy operands every frame; the result is not stored.
         if (!string.IsNullOrEmpty(allSumHeavyNumbers[0]))
         {
-            BigInteger num1 = BigInteger.Parse(allSumHeavyNumbers[0]);
-            BigInteger num2 = BigInteger.Parse(allSumHeavyNumbers[1]);
+            BigInteger firstFactor = BigInteger.Parse(allSumHeavyNumbers[0]);
+            BigInteger secondFactor = BigInteger.Parse(allSumHeavyNumbers[1]);
             // Perform multiplication and convert to string without losing precision
-            string result = BigInteger.Multiply(num1, num2).ToString();
+            string result = BigInteger.Multiply(firstFactor, secondFactor).ToString();
         }
 
         // reachedEnd becomes true once Enter has moved forward through all but the last problem,
@@ -1158,9 +1156,9 @@ public class MentalMultiplicationLogic : MonoBehaviour
             }
             // The current answer box is reselected every frame during play, so focus keeps
             // returning to it after any click elsewhere.
-            TMP_InputField[] tempInputField = (!isHeavyGame) ? ((formatOfQuestion == 1) ? H_AnswerTextField : V_AnswerTextField) : Heavy_AnswerTextField;
-            buttonManager.SetSelectedButton(tempInputField[currectSelectedAnsField].gameObject);
-            tempInputField[currectSelectedAnsField].gameObject.GetComponent<TMP_InputField>().Select();
+            TMP_InputField[] answerFields = (!isHeavyGame) ? ((formatOfQuestion == 1) ? H_AnswerTextField : V_AnswerTextField) : Heavy_AnswerTextField;
+            buttonManager.SetSelectedButton(answerFields[currectSelectedAnsField].gameObject);
+            answerFields[currectSelectedAnsField].gameObject.GetComponent<TMP_InputField>().Select();
             if (!isHeavyGame)
             {
                 // allAnsFilled is set only when every answer, in order, is at least as long as its
@@ -1259,9 +1257,9 @@ public class MentalMultiplicationLogic : MonoBehaviour
                     currectSelectedAnsField = (typeOfQuestion + typeOfQuestion) - 1;
                 }
 
-                TMP_InputField[] tempInputField = (!isHeavyGame) ? ((formatOfQuestion == 1) ? H_AnswerTextField : V_AnswerTextField) : Heavy_AnswerTextField;
-                buttonManager.SetSelectedButton(tempInputField[currectSelectedAnsField].gameObject);
-                tempInputField[currectSelectedAnsField].gameObject.GetComponent<TMP_InputField>().Select();
+                TMP_InputField[] answerFields = (!isHeavyGame) ? ((formatOfQuestion == 1) ? H_AnswerTextField : V_AnswerTextField) : Heavy_AnswerTextField;
+                buttonManager.SetSelectedButton(answerFields[currectSelectedAnsField].gameObject);
+                answerFields[currectSelectedAnsField].gameObject.GetComponent<TMP_InputField>().Select();
             }
             if (Input.GetKeyDown(KeyCode.LeftArrow))
             {
@@ -1275,9 +1273,9 @@ public class MentalMultiplicationLogic : MonoBehaviour
                     currectSelectedAnsField = (typeOfQuestion + typeOfQuestion) - 1;
                 }
 
-                TMP_InputField[] tempInputField = (!isHeavyGame) ? ((formatOfQuestion == 1) ? H_AnswerTextField : V_AnswerTextField) : Heavy_AnswerTextField;
-                buttonManager.SetSelectedButton(tempInputField[currectSelectedAnsField].gameObject);
-                tempInputField[currectSelectedAnsField].gameObject.GetComponent<TMP_InputField>().Select();
+                TMP_InputField[] answerFields = (!isHeavyGame) ? ((formatOfQuestion == 1) ? H_AnswerTextField : V_AnswerTextField) : Heavy_AnswerTextField;
+                buttonManager.SetSelectedButton(answerFields[currectSelectedAnsField].gameObject);
+                answerFields[currectSelectedAnsField].gameObject.GetComponent<TMP_InputField>().Select();
             }
 
             if (Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift))
@@ -1647,11 +1645,11 @@ public class MentalMultiplicationLogic : MonoBehaviour
     /// The cursor always restarts at the starting box of the answer direction, unlike the
     /// small-problem click, which looks for the first empty box.
     /// </summary>
-    public void SetHeavyAnswerSumBoxOnClick(string[] storedInt)
+    public void SetHeavyAnswerSumBoxOnClick(string[] storedNumbers)
     {
         for (int i = 0; i < Heavy_NumberPlacesText.Length; i++)
         {
-                Heavy_NumberPlacesText[i].text = "<mspace=0.1em>" + storedInt[i];
+                Heavy_NumberPlacesText[i].text = "<mspace=0.1em>" + storedNumbers[i];
         }
         for (int i = 0; i < typeOfQuestion; i++)
         {
@@ -1683,16 +1681,15 @@ public class MentalMultiplicationLogic : MonoBehaviour
         input = Regex.Replace(input, @"[^0123456789]", "");
         totalHeavyAns.singleDigitFromAnsMul[currectSelectedAnsField] = input;
 
-        StringBuilder tempStringBuilder = new StringBuilder();
+        StringBuilder answerDigits = new StringBuilder();
 
         for (int i = 0; i < (typeOfQuestion + typeOfQuestion); i++)
         {
-            tempStringBuilder.Append(totalHeavyAns.singleDigitFromAnsMul[i]);
+            answerDigits.Append(totalHeavyAns.singleDigitFromAnsMul[i]);
         }
         if (input != "")
         {
-            BigInteger tempAns = BigInteger.Parse(tempStringBuilder.ToString());
-            userGivenHeavyAns = tempAns;
+            userGivenHeavyAns = BigInteger.Parse(answerDigits.ToString());
         }
         if (input != "")
         {
@@ -1767,10 +1764,10 @@ public class MentalMultiplicationLogic : MonoBehaviour
 
         if (BigInteger.TryParse(result, out BigInteger bigIntValue))
         {
-            print(bigIntValue.ToString() + ", " + maxAnswerLimit().ToString());
+            print(bigIntValue.ToString() + ", " + CorrectAnswerLength().ToString());
             // An answer shorter than the selected problem's answer length removes currentSum from
             // completed; a longer one is not added here.
-            if (bigIntValue.ToString().Length < maxAnswerLimit())
+            if (bigIntValue.ToString().Length < CorrectAnswerLength())
             {
                 if (completedQuestions.Contains(currentSum))
                 {
@@ -1825,7 +1822,7 @@ public class MentalMultiplicationLogic : MonoBehaviour
 
         return result;
     }
-    private int maxAnswerLimit()
+    private int CorrectAnswerLength()
     {
         return totalGivenSums[selectedSum].answer.Length;
     }

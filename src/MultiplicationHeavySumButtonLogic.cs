@@ -94,10 +94,10 @@ public class MultiplicationHeavySumButtonLogic : MonoBehaviour
         for (int i = 0; i < numberFields.Length; i++)
         {
             
-            System.Numerics.BigInteger Ans = GetRandomBigInt(minDigit, maxDigit);
+            System.Numerics.BigInteger randomNumber = GetRandomBigInt(minDigit, maxDigit);
 
-            randomGeneratedNumbers[i] = Ans.ToString();
-            numberFields[i].text = Ans.ToString();
+            randomGeneratedNumbers[i] = randomNumber.ToString();
+            numberFields[i].text = randomNumber.ToString();
         }
 
         // Only the first two generated numbers form the product. This needs at least two number

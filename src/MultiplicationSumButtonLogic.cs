@@ -219,16 +219,16 @@ public class MultiplicationSumButtonLogic : MonoBehaviour
         // default sum starts the timer.
         SetDigits(ref MinimumDigits, ref MaximumDigits, ref mentalMultiplicationLogic.maxTimerTime);
 
-        ulong Ans = 0;
+        ulong randomNumber = 0;
         for (int i = 0; i < numberFields.Length; i++)
         {
             // Random.Range has no ulong overload (ulong arguments fall back to the float one,
             // which cannot hold 8 or more digits), so two int draws of nine digits each make an
             // 18-digit value whose remainder picks any number from the minimum to the maximum.
-            Ans = MinimumDigits + ((ulong)Random.Range(0, 1000000000) * 1000000000 + (ulong)Random.Range(0, 1000000000)) % (MaximumDigits - MinimumDigits + 1);
+            randomNumber = MinimumDigits + ((ulong)Random.Range(0, 1000000000) * 1000000000 + (ulong)Random.Range(0, 1000000000)) % (MaximumDigits - MinimumDigits + 1);
 
-            randomGeneratedNumbers[i] = Ans;
-            numberFields[i].text = "<mspace=0.1em>" + Ans.ToString();
+            randomGeneratedNumbers[i] = randomNumber;
+            numberFields[i].text = "<mspace=0.1em>" + randomNumber.ToString();
 
         }
 

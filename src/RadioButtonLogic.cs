@@ -82,20 +82,20 @@ public class RadioButtonLogic : MonoBehaviour
         {
             // IndexOf returns -1 if this button has not registered, and the indexing below would
             // then throw.
-            int val = mentalMultiplicationLogic.LeftRadioNumbers.IndexOf(radioButtonNumber - 1);
+            int pairPosition = mentalMultiplicationLogic.LeftRadioNumbers.IndexOf(radioButtonNumber - 1);
 
-            mentalMultiplicationLogic.Left_RadioToggle[mentalMultiplicationLogic.LeftRadioNumbers[val]].transform.GetChild(0)
+            mentalMultiplicationLogic.Left_RadioToggle[mentalMultiplicationLogic.LeftRadioNumbers[pairPosition]].transform.GetChild(0)
                 .gameObject.SetActive(true);
-            mentalMultiplicationLogic.Right_RadioToggle[mentalMultiplicationLogic.RightRadioNumbers[val]].transform.GetChild(0)
+            mentalMultiplicationLogic.Right_RadioToggle[mentalMultiplicationLogic.RightRadioNumbers[pairPosition]].transform.GetChild(0)
                 .gameObject.SetActive(true);
         }
         else
         {
-            int val = mentalMultiplicationLogic.RightRadioNumbers.IndexOf(radioButtonNumber - 1);
+            int pairPosition = mentalMultiplicationLogic.RightRadioNumbers.IndexOf(radioButtonNumber - 1);
 
-            mentalMultiplicationLogic.Left_RadioToggle[mentalMultiplicationLogic.LeftRadioNumbers[val]].transform.GetChild(0)
+            mentalMultiplicationLogic.Left_RadioToggle[mentalMultiplicationLogic.LeftRadioNumbers[pairPosition]].transform.GetChild(0)
                 .gameObject.SetActive(true);
-            mentalMultiplicationLogic.Right_RadioToggle[mentalMultiplicationLogic.RightRadioNumbers[val]].transform.GetChild(0)
+            mentalMultiplicationLogic.Right_RadioToggle[mentalMultiplicationLogic.RightRadioNumbers[pairPosition]].transform.GetChild(0)
                 .gameObject.SetActive(true);
         }
 

@@ -75,11 +75,11 @@ public class ShowHeavyMultiplicationResult : MonoBehaviour
         System.Numerics.BigInteger first = System.Numerics.BigInteger.Parse(mentalMultiplicationLogic.allSumHeavyNumbers[0]);
         System.Numerics.BigInteger second = System.Numerics.BigInteger.Parse(mentalMultiplicationLogic.allSumHeavyNumbers[1]);
 
-        System.Numerics.BigInteger value = System.Numerics.BigInteger.Multiply(first, second);
+        System.Numerics.BigInteger product = System.Numerics.BigInteger.Multiply(first, second);
 
         // One slot is filled for each digit of the product, so correctAnsField needs at least as
         // many slots as the product has digits.
-        for (int i = value.ToString().Length-1; i >= 0; i--)
+        for (int i = product.ToString().Length-1; i >= 0; i--)
         {
             correctAnsField[i].gameObject.SetActive(true);
             correctAnsField[i].text = CorrectAnsDigits[i];

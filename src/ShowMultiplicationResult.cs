@@ -63,7 +63,7 @@ public class ShowMultiplicationResult : MonoBehaviour
 
         // Both texts carry the same mspace prefix, so this comparison amounts to comparing the two
         // answers.
-        if(userAnsField.text.ToString() == correctAnsField.text.ToString())
+        if(userAnsField.text == correctAnsField.text)
         {
             gameObject.GetComponent<Animator>().SetTrigger("CorrectAns");
             userAnsField.color = new Color(0.337f, 0.765f, 0.549f, 1.0f);
