@@ -88,13 +88,13 @@ public class MentalSquareRootLogic : MonoBehaviour
         }
         GetPlayerPrefs(prefName, dropdown);
         
-        int submitValue = PlayerPrefs.GetInt(prefName);
+        int savedValue = PlayerPrefs.GetInt(prefName);
 
         // Writing dropdown.value twice, first to a different index and then to the saved one,
         // makes sure the last write is a real change, so onValueChanged fires and the saved index
         // is applied.
         dropdown.value = PlayerPrefs.GetInt(prefName) != 0 ? 0 : 1;
-        SetPlayerPrefs(prefName, submitValue);
+        SetPlayerPrefs(prefName, savedValue);
 
         dropdown.value = PlayerPrefs.GetInt(prefName);
     }
@@ -122,21 +122,21 @@ public class MentalSquareRootLogic : MonoBehaviour
         selectedConcentrationTime = int.Parse(ConsentrationTime[PlayerPrefs.GetInt("5_ConcentrationTime")]);
         uIPanelManager.SetConcentrationTime(selectedConcentrationTime);
     }
-    public void _OnAnswerTypeChanged(int integer)
+    public void _OnAnswerTypeChanged(int optionIndex)
     {
-        SetPlayerPrefs("5_AnswerType", integer);
+        SetPlayerPrefs("5_AnswerType", optionIndex);
     }
 
-    public void _OnTimerSettingChanged(int integer)
+    public void _OnTimerSettingChanged(int optionIndex)
     {
-        SetPlayerPrefs("5_TimerEnabled", integer);
+        SetPlayerPrefs("5_TimerEnabled", optionIndex);
 
     }
 
-    public void _OnConcentrationTimerChanged(int integer)
+    public void _OnConcentrationTimerChanged(int optionIndex)
     {
 
-        SetPlayerPrefs("5_ConcentrationTime", integer);
+        SetPlayerPrefs("5_ConcentrationTime", optionIndex);
     }
     #endregion
 
@@ -207,9 +207,9 @@ public class MentalSquareRootLogic : MonoBehaviour
     /// first empty slot in the answer direction and loads its digits into the fields. sumNumber is
     /// 1-based.
     /// </summary>
-    public void SetAnswerSumBoxOnClick(int storedInt, int sumNumber, TextMeshProUGUI ansField)
+    public void SetAnswerSumBoxOnClick(int storedNumber, int sumNumber, TextMeshProUGUI ansField)
     {
-        numberPlacesText.text = "<mspace=0.1em>" + storedInt;
+        numberPlacesText.text = "<mspace=0.1em>" + storedNumber;
 
         //Change Both SumObjects
         for (int i = 0; i < totalGivenSums.Length; i++)
@@ -298,12 +298,11 @@ public class MentalSquareRootLogic : MonoBehaviour
         {
             for (int i = 0; i < totalAns[selectedSum].singleDigitFromAnsSqrt.Length; i++)
             {
-                int j = i;
                 // If no slot is empty, the cursor goes back to the starting end for the current
                 // direction.
                 if (totalAns[selectedSum].singleDigitFromAnsSqrt[i] == "")
                 {
-                    currectSelectedAnsField = j;
+                    currectSelectedAnsField = i;
                     break;
                 }
                 else
@@ -316,10 +315,9 @@ public class MentalSquareRootLogic : MonoBehaviour
         {
             for (int i = totalAns[selectedSum].singleDigitFromAnsSqrt.Length - 1; i >= 0; i--)
             {
-                int j = i;
                 if (totalAns[selectedSum].singleDigitFromAnsSqrt[i] == "")
                 {
-                    currectSelectedAnsField = j;
+                    currectSelectedAnsField = i;
                     break;
                 }
                 else
@@ -369,22 +367,22 @@ public class MentalSquareRootLogic : MonoBehaviour
         {
             if (answerTextField[i].text != "")
             {
-                index++;
+                filledFieldCount++;
             }
         }
         // A question is only added to completedQuestions once every answer field holds text. The
         // fields are counted before this keystroke's digit is stored, so the last digit typed is
         // counted only if its field already shows it.
-        if (index >= answerTextField.Length)
+        if (filledFieldCount >= answerTextField.Length)
         {
             if (!completedQuestions.Contains(selectedSum))
             {
                 completedQuestions.Add(selectedSum);
             }
         }
-        // index is a field, so it has to be reset here or the next call would start counting from
+        // filledFieldCount is a field, so it has to be reset here or the next call would start counting from
         // the previous total.
-        index = 0;
+        filledFieldCount = 0;
         // Only the digits 0 to 9 are kept, so a non-digit key clears the slot rather than storing
         // a character.
         input = Regex.Replace(input, "[^0123456789]", "");
@@ -980,7 +978,7 @@ public class MentalSquareRootLogic : MonoBehaviour
 
     bool firstEntered;
 
-    int index;
+    int filledFieldCount;
 
     public bool allAnsFilled;
 }

@@ -64,13 +64,11 @@ public class ShowSquareRootResult : MonoBehaviour
         numberFields.text = MentalSquareRootLogic.allSumNumbers[ResultNumber-1].ToString();
 
         correctAnsDigits = MentalSquareRootLogic.correctAnswers[ResultNumber - 1]
-            .ToString()
             .ToCharArray()
             .Select(c => c.ToString())
             .ToArray();
 
         userAnsDigits = MentalSquareRootLogic.userGivenAnswers[ResultNumber - 1]
-            .ToString()
             .ToCharArray()
             .Select(c => c.ToString())
             .ToArray();
@@ -78,15 +76,15 @@ public class ShowSquareRootResult : MonoBehaviour
         correctDigits = 0;
         points = 0;
 
-        correctAnsField.text = MentalSquareRootLogic.correctAnswers[ResultNumber - 1].ToString();
+        correctAnsField.text = MentalSquareRootLogic.correctAnswers[ResultNumber - 1];
 
         for (int i = 0; i < userAnsDigits.Length; i++)
         {
             // This needs userAnsField to have at least as many slots as the answer has characters.
-            userAnsField[i].text = userAnsDigits[i].ToString();
+            userAnsField[i].text = userAnsDigits[i];
         }
 
-        bool ans = false;
+        bool wrongDigitSeen = false;
 
         //verify results
         for (int i = 0; i < userAnsField.Length; i++)
@@ -108,7 +106,7 @@ public class ShowSquareRootResult : MonoBehaviour
                 // Points stop at the first wrong digit, while correct digits after it still count.
                 // For example, with digits 0 to 2 right and digit 4 wrong, the points are 1+2+3 =
                 // 6.
-                if (!ans)
+                if (!wrongDigitSeen)
                 {
                     switch (i)
                     {
@@ -141,7 +139,7 @@ public class ShowSquareRootResult : MonoBehaviour
             }
             else
             {
-                ans = true;
+                wrongDigitSeen = true;
                 userAnsField[i].color = new Color((152.0f / 255.0f), (62.0f / 255.0f), (63.0f / 255.0f), 1.0f);
             }
 
