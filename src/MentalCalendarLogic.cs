@@ -102,7 +102,7 @@ public class MentalCalendarLogic : MonoBehaviour
         SetVariables();
     }
 
-    #region 2-1) Initial Setup And Options Logic
+    #region Initial Setup And Options Logic
     private void SetVariables()
     {
         SetOptionsView(AbbreviationDaysString, languageManager.dropDownLocalizations[languageManager.SelectedLanguage].AbbreviationDays, _abbreviationDaysDD, "3_AbbreviationDays");
@@ -124,8 +124,8 @@ public class MentalCalendarLogic : MonoBehaviour
 
         for (int i = 0; i < dropdownOptions.Length; i++)
         {
-            TMP_Dropdown.OptionData temData = new TMP_Dropdown.OptionData(dropdownOptions[i]);
-            dropDownComponent.options.Add(temData);
+            TMP_Dropdown.OptionData option = new TMP_Dropdown.OptionData(dropdownOptions[i]);
+            dropDownComponent.options.Add(option);
         }
 
         // Dropdown values 0 and 1 map to on and off: SetModeSettings reads a stored 0 as true for
@@ -133,13 +133,13 @@ public class MentalCalendarLogic : MonoBehaviour
         GetPlayerPrefs(prefName, dropDownComponent);
         // The stored value is read before the dropdown is touched, because setting the dropdown
         // value can fire its change callback, which writes a new value under the same key.
-        var tempVariable = PlayerPrefs.GetInt(prefName);
+        var savedValue = PlayerPrefs.GetInt(prefName);
         // Stores each setting as a dropdown index under its "3_" key; SetModeSettings later turns
         // the index back into a setting.
         dropDownComponent.value = (PlayerPrefs.GetInt(prefName) != 0) ? 0 : 1;
         // Writes back the value captured before the dropdown was toggled. This undoes anything the
         // toggle's callback saved.
-        SetPlayerPrefs(prefName, tempVariable);
+        SetPlayerPrefs(prefName, savedValue);
         dropDownComponent.value = PlayerPrefs.GetInt(prefName);
     }
 
@@ -173,45 +173,45 @@ public class MentalCalendarLogic : MonoBehaviour
         uIPanelManager.SetConcentrationTime(selectedConcentrationTime);
     }
 
-    public void _OnAbbDaysChanged(int integer)
+    public void _OnAbbDaysChanged(int optionIndex)
     {
-        SetPlayerPrefs("3_AbbreviationDays", integer);
+        SetPlayerPrefs("3_AbbreviationDays", optionIndex);
     }
 
-    public void _OnLeftmostKeyChanged(int integer)
+    public void _OnLeftmostKeyChanged(int optionIndex)
     {
-        SetPlayerPrefs("3_LeftmostKey", integer);
+        SetPlayerPrefs("3_LeftmostKey", optionIndex);
     }
 
-    public void _OnZerothKeyChanged(int integer)
+    public void _OnZerothKeyChanged(int optionIndex)
     {
-        SetPlayerPrefs("3_ZerothKey", integer);
+        SetPlayerPrefs("3_ZerothKey", optionIndex);
     }
 
-    public void _OnQuestionHighlightChanged(int integer)
+    public void _OnQuestionHighlightChanged(int optionIndex)
     {
-        SetPlayerPrefs("3_QuestionHighlight", integer);
+        SetPlayerPrefs("3_QuestionHighlight", optionIndex);
     }
 
-    public void _OnQuestionFormatChanged(int integer)
+    public void _OnQuestionFormatChanged(int optionIndex)
     {
-        SetPlayerPrefs("3_QuestionFormat", integer);
+        SetPlayerPrefs("3_QuestionFormat", optionIndex);
     }
 
-    public void _OnTimerSettingChanged(int integer)
+    public void _OnTimerSettingChanged(int optionIndex)
     {
-        SetPlayerPrefs("3_TimerEnabled", integer);
+        SetPlayerPrefs("3_TimerEnabled", optionIndex);
     }
 
-    public void _OnConcentrationTimerChanged(int integer)
+    public void _OnConcentrationTimerChanged(int optionIndex)
     {
-        SetPlayerPrefs("3_ConcentrationTime", integer);
+        SetPlayerPrefs("3_ConcentrationTime", optionIndex);
     }
     #endregion
 
-    #region 2-2) GameScreen Setup Logic
+    #region GameScreen Setup Logic
 
-    #region 2-2-1) GameLogicSetup
+    #region GameLogicSetup
 
     /// <summary>
     /// Labels the seven answer buttons in order from the chosen leftmost day and records the same
@@ -330,7 +330,7 @@ public class MentalCalendarLogic : MonoBehaviour
     }
     #endregion
 
-    #region 2-2-2) SetupLogic
+    #region SetupLogic
     public void SetupGameScreen()
     {
         uIPanelManager.StartGameTimer(maxTimerTime, isTimerEnable, true, true);
@@ -384,8 +384,8 @@ public class MentalCalendarLogic : MonoBehaviour
             DateTime endDate = new DateTime(2100, 12, 31);
 
             TimeSpan timeSpan = endDate - startDate;
-            int randomDays = (int)timeSpan.TotalDays;
-            int randomNumberOfDays = random.Next(randomDays);
+            int daysInRange = (int)timeSpan.TotalDays;
+            int randomNumberOfDays = random.Next(daysInRange);
             randomGeneratedDate = startDate.AddDays(randomNumberOfDays);
 
             // Any format index outside 0 to 7 leaves the date as an empty string.
@@ -555,7 +555,7 @@ public class MentalCalendarLogic : MonoBehaviour
     }
     #endregion
 
-    #region 2-2-3) Answer Part Logic
+    #region Answer Part Logic
     private void SetAnswerPart()
     {
         SetAnswerButtons();
@@ -565,7 +565,7 @@ public class MentalCalendarLogic : MonoBehaviour
 
     #endregion
 
-    #region 2-3) Incorrect/Correct Input Handler Logic
+    #region Incorrect/Correct Input Handler Logic
     private void Update()
     {
         // The board text is refreshed every frame. The all-filled check stops at the first empty
@@ -630,19 +630,19 @@ public class MentalCalendarLogic : MonoBehaviour
             {
                 if (Input.GetKeyDown(KeyCode.Alpha0 + i))
                 {
-                    int finalLocation;
+                    int dayIndex;
                     if (i <= 6)
                     {
                         // Key answers also read from localization 0, so they match click answers
                         // and the expected day names in the results screen.
-                        finalLocation = (selectedZerothKey + i) % 7;
+                        dayIndex = (selectedZerothKey + i) % 7;
                     }
                     else
                     {
-                        finalLocation = selectedZerothKey % 7;
+                        dayIndex = selectedZerothKey % 7;
                     }
-                    storedSumPrefabs[currentSelectedSum].transform.GetChild(2).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = languageManager.dropDownLocalizations[0].LeftmostKey[finalLocation].Substring(0, (isAbbInLongFormat) ? 3 : 2);
-                    userGivenAnswers[currentSelectedSum] = languageManager.dropDownLocalizations[0].LeftmostKey[finalLocation].Substring(0, (isAbbInLongFormat) ? 3 : 2);
+                    storedSumPrefabs[currentSelectedSum].transform.GetChild(2).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = languageManager.dropDownLocalizations[0].LeftmostKey[dayIndex].Substring(0, (isAbbInLongFormat) ? 3 : 2);
+                    userGivenAnswers[currentSelectedSum] = languageManager.dropDownLocalizations[0].LeftmostKey[dayIndex].Substring(0, (isAbbInLongFormat) ? 3 : 2);
 
 
                     if (buttonManager.isBigCalendarMode)
@@ -669,9 +669,9 @@ public class MentalCalendarLogic : MonoBehaviour
                 }
                 else if (Input.GetKeyDown(KeyCode.Keypad1 + i - 1))
                 {
-                    int finalLocation = (selectedZerothKey + i) % 7;
-                    storedSumPrefabs[currentSelectedSum].transform.GetChild(2).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = languageManager.dropDownLocalizations[0].LeftmostKey[finalLocation].Substring(0, (isAbbInLongFormat) ? 3 : 2);
-                    userGivenAnswers[currentSelectedSum] = languageManager.dropDownLocalizations[0].LeftmostKey[finalLocation].Substring(0, (isAbbInLongFormat) ? 3 : 2);
+                    int dayIndex = (selectedZerothKey + i) % 7;
+                    storedSumPrefabs[currentSelectedSum].transform.GetChild(2).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = languageManager.dropDownLocalizations[0].LeftmostKey[dayIndex].Substring(0, (isAbbInLongFormat) ? 3 : 2);
+                    userGivenAnswers[currentSelectedSum] = languageManager.dropDownLocalizations[0].LeftmostKey[dayIndex].Substring(0, (isAbbInLongFormat) ? 3 : 2);
 
 
                     if (buttonManager.isBigCalendarMode)
@@ -793,7 +793,7 @@ public class MentalCalendarLogic : MonoBehaviour
     }
     #endregion
 
-    #region 2-4) Result Screen Logic
+    #region Result Screen Logic
     public void GameEnded()
     {
         LargeResultContentGameobject.transform.parent.gameObject.SetActive(buttonManager.isBigCalendarMode ? true : false);
@@ -817,19 +817,19 @@ public class MentalCalendarLogic : MonoBehaviour
             tempSumGameObject.transform.GetChild(0).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = (i + 1).ToString();
             tempSumGameObject.transform.GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = "<mspace=0.1em>" + storedDate[i];
 
-            string a = userGivenAnswers[i];
-            if (a == "")
+            string givenAnswer = userGivenAnswers[i];
+            if (givenAnswer == "")
             {
-                a = "-";
+                givenAnswer = "-";
             }
 
-            string b = storedDatesDays[i];
-            tempSumGameObject.transform.GetChild(2).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = a;
-            tempSumGameObject.transform.GetChild(3).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = b;
+            string expectedDay = storedDatesDays[i];
+            tempSumGameObject.transform.GetChild(2).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = givenAnswer;
+            tempSumGameObject.transform.GetChild(3).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = expectedDay;
 
             // An unanswered slot becomes "-", which never equals a day name, so it counts as wrong
             // without being attempted.
-            if (a == b)
+            if (givenAnswer == expectedDay)
             {
                 tempSumGameObject.GetComponent<Image>().sprite = correctAnsColour;
                 totalCorrectCalendarAns++;
