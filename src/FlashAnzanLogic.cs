@@ -99,16 +99,16 @@ public class FlashAnzanLogic : MonoBehaviour
 
         for (int i = 0; i < dropdownOptions.Length; i++)
         {
-            TMP_Dropdown.OptionData toadd = new TMP_Dropdown.OptionData(dropdownOptions[i]);
-            dropdown.options.Add(toadd);
+            TMP_Dropdown.OptionData optionData = new TMP_Dropdown.OptionData(dropdownOptions[i]);
+            dropdown.options.Add(optionData);
         }
         GetPlayerPrefs(prefName, dropdown);
 
         // The stored value is read before the dropdown is changed and written back afterwards.
         // Whatever the temporary change triggers, the pref ends on the value it started with.
         int value = PlayerPrefs.GetInt(prefName);
-        // Sets the dropdown to a different index (0 becomes 1, anything else becomes 0). Line 95
-        // then sets the real index, so the assignment there is always a change. This relies on the
+        // Sets the dropdown to a different index (0 becomes 1, anything else becomes 0). The last line
+        // of this method then sets the real index, so the assignment there is always a change. This relies on the
         // list having at least two options.
         dropdown.value = (PlayerPrefs.GetInt(prefName) == 0) ? 1 : 0;
         SetPlayerPrefs(prefName, value);
@@ -143,19 +143,19 @@ public class FlashAnzanLogic : MonoBehaviour
         uIPanelManager.SetConcentrationTime(selectedConcentrationTime);
     }
 
-    public void _OnBeepAudioSettingChanged(int integer)
+    public void _OnBeepAudioSettingChanged(int optionIndex)
     {
-        SetPlayerPrefs("6_BeepAudioEnable", integer);
+        SetPlayerPrefs("6_BeepAudioEnable", optionIndex);
     }
 
-    public void _OnTimerSettingChanged(int integer)
+    public void _OnTimerSettingChanged(int optionIndex)
     {
-        SetPlayerPrefs("6_TimerEnabled", integer);
+        SetPlayerPrefs("6_TimerEnabled", optionIndex);
     }
 
-    public void _OnConcentrationTimerChanged(int integer)
+    public void _OnConcentrationTimerChanged(int optionIndex)
     {
-        SetPlayerPrefs("6_ConcentrationTime", integer);
+        SetPlayerPrefs("6_ConcentrationTime", optionIndex);
     }
 
     /// <summary>
@@ -221,8 +221,7 @@ public class FlashAnzanLogic : MonoBehaviour
         // curSum is the shared question index. It is advanced both by DepleteAnswerSlider and by
         // Enter in Update, so it must start at 0 here.
         curSum = 0;
-        int currentSum = 0;
-        StartTheGame(currentSum);
+        StartTheGame(0);
     }
 
     void StartTheGame(int currentSum)
@@ -648,28 +647,28 @@ public class FlashAnzanLogic : MonoBehaviour
         StopAllCoroutines();
         for(int i = 0; i < 78; i++)
         {
-            GameObject currentsetres = ResultObjsFlash[i];
+            GameObject resultRow = ResultObjsFlash[i];
             // Round numbers 1 to 5 map to content groups 0 to 4. A row with any other round number
             // keeps its current parent.
             switch (gameModeSettings[i]._RoundNumber)
             {
                 case 1:
-                    currentsetres.transform.SetParent(resultContentParent[0].transform);
+                    resultRow.transform.SetParent(resultContentParent[0].transform);
                     break;
                 case 2:
-                    currentsetres.transform.SetParent(resultContentParent[1].transform);
+                    resultRow.transform.SetParent(resultContentParent[1].transform);
                     break;
                 case 3:
-                    currentsetres.transform.SetParent(resultContentParent[2].transform);
+                    resultRow.transform.SetParent(resultContentParent[2].transform);
                     break;
                 case 4:
-                    currentsetres.transform.SetParent(resultContentParent[3].transform);
+                    resultRow.transform.SetParent(resultContentParent[3].transform);
                     break;
                 case 5:
-                    currentsetres.transform.SetParent(resultContentParent[4].transform);
+                    resultRow.transform.SetParent(resultContentParent[4].transform);
                     break;
             }
-            currentsetres.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = "Q " + gameModeSettings[i]._QuestionNumber;
+            resultRow.transform.GetChild(0).GetChild(0).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = "Q " + gameModeSettings[i]._QuestionNumber;
 
             // A 0 on either side counts as unanswered. Such a row is shown as wrong with no points
             // and is added to neither total.
@@ -677,25 +676,25 @@ public class FlashAnzanLogic : MonoBehaviour
             {
                 if (userGivenAns[i] == correctAns[i])
                 {
-                    currentsetres.GetComponent<Image>().sprite = correctAnsImage;
+                    resultRow.GetComponent<Image>().sprite = correctAnsImage;
                     // A correct answer shows that question's _Points value. A wrong answer shows
                     // 0.
-                    currentsetres.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = gameModeSettings[i]._Points.ToString();
-                    currentsetres.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().color = new Color(0.337f, 0.765f, 0.549f, 1);
+                    resultRow.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = gameModeSettings[i]._Points.ToString();
+                    resultRow.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().color = new Color(0.337f, 0.765f, 0.549f, 1);
                     totalCorrectFlashAAns++;
                 }
                 else
                 {
-                    currentsetres.GetComponent<Image>().sprite = wrongAnsImage;
-                    currentsetres.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = "0";
-                    currentsetres.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().color = new Color(0.164f, 0.164f, 0.164f, 1);
+                    resultRow.GetComponent<Image>().sprite = wrongAnsImage;
+                    resultRow.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = "0";
+                    resultRow.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().color = new Color(0.164f, 0.164f, 0.164f, 1);
                     totalWrongFlashAAns++;
                 }
             } else
             {
-                currentsetres.GetComponent<Image>().sprite = wrongAnsImage;
-                currentsetres.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = "0";
-                currentsetres.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().color = new Color(0.164f, 0.164f, 0.164f, 1);
+                resultRow.GetComponent<Image>().sprite = wrongAnsImage;
+                resultRow.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().text = "0";
+                resultRow.transform.GetChild(0).GetChild(1).GetChild(0).gameObject.GetComponent<TextMeshProUGUI>().color = new Color(0.164f, 0.164f, 0.164f, 1);
             }
         }
         
