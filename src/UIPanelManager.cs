@@ -653,7 +653,7 @@ public class UIPanelManager : MonoBehaviour
     /// Every screen, and every per-mode subpanel of the settings, gameplay and result screens, is
     /// hidden first. Only the requested panel is then shown.
     /// </summary>
-    void SetPanel(GameObject _gameObject)
+    void SetPanel(GameObject panel)
     {
         mainMenuPanel.SetActive(false);
 
@@ -681,13 +681,13 @@ public class UIPanelManager : MonoBehaviour
 
 
 
-        _gameObject.SetActive(true);
+        panel.SetActive(true);
     }
 
 
-    public void SetSelectedButtonForModeSettings(GameObject obj)
+    public void SetSelectedButtonForModeSettings(GameObject selectedObject)
     {
-        buttonManager.SetSelectedButton(obj);
+        buttonManager.SetSelectedButton(selectedObject);
     }
 
     void SetGameModeIconOnSettings()
@@ -814,15 +814,15 @@ public class UIPanelManager : MonoBehaviour
         // s.
         int roundUpValueForRemainTime = (remainingConcentrationTime + 1);
 
-        float maxFillAmount = (float)roundUpValueForRemainTime;
+        float totalSeconds = roundUpValueForRemainTime;
 
         float elapsedTime = 0;
 
         while (elapsedTime < roundUpValueForRemainTime)
         {
-            float fillAmount = (1 - (float)elapsedTime / (float)roundUpValueForRemainTime);
+            float fillAmount = (1 - elapsedTime / roundUpValueForRemainTime);
 
-            int displayTime = (int)(maxFillAmount - elapsedTime);
+            int displayTime = (int)(totalSeconds - elapsedTime);
 
             ConcentrationTimerText.text = displayTime > 0 ? displayTime.ToString() : "0";
 
